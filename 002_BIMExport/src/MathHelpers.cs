@@ -2,6 +2,9 @@ using System;
 
 namespace BIMExport {
   public class MathHelpers {
+    public const double DefaultAbsoluteTolerance = 1e-06d;
+    public const double DefaultRelativeTolerance = 1e-08d;
+
     /// <summary>
     /// Absolute tolerance covers values near zero; relative tolerance covers large ones. For
     /// example, 1e9 and 1e9+5 differ by 5, which is within 1e-8 × 1e9 = 10, so they compare equal.

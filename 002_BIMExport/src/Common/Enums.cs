@@ -2,7 +2,7 @@ using System.Linq;
 
 namespace BIMExport.Common
 {
-    public class Enums
+    namespace Enums
     {
         /// <summary>
         /// Windows geographical location identifiers; values are fixed by the platform and are not

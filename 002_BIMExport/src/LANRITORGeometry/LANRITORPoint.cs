@@ -45,6 +45,10 @@ namespace BIMExport.LANRITORGeometry
             m_xyz[ 2 ] = z;
         }
 
+        public LANRITORPoint(double x, double y) : this( x, y, 0 )
+        {
+        }
+
         public LANRITORPoint(LANRITORPoint other)
         {
             m_xyz[ 0 ] = other.X;

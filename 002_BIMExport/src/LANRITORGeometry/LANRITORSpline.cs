@@ -1,10 +1,8 @@
 using BIMExport.Common;
-using BIMExport.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using BIMExport.Geometry;
-using BIMExport.LANRITORModels;
 using static System.Math;
 
 namespace BIMExport.LANRITORGeometry

@@ -1,5 +1,3 @@
-using BIMExport.Exceptions;
-using BIMExport.LANRITORModels;
 
 namespace BIMExport.LANRITORModelObjects
 {

@@ -1,8 +1,6 @@
 using System;
 using BIMExport.Common;
-using BIMExport.Exceptions;
 using BIMExport.LANRITORGeometry;
-using BIMExport.LANRITORModels;
 
 namespace BIMExport.LANRITORModelObjects
 {

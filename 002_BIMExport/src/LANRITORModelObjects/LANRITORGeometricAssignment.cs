@@ -1,5 +1,4 @@
 using System;
-using BIMExport.Exceptions;
 using BIMExport.LANRITORGeometry;
 
 namespace BIMExport.LANRITORModelObjects

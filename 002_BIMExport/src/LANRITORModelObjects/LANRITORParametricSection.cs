@@ -1,5 +1,4 @@
 using BIMExport.Common.Enums;
-using BIMExport.Connect.LANRITORModelObjects.Validation;
 using BIMExport.Geometry;
 using BIMExport.LANRITORGeometry;
 using System;

@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Media.Media3D;
 using BIMExport.LANRITORGeometry;
 
 namespace BIMExport.LANRITORModelObjects

@@ -1,4 +1,5 @@
 using BIMExport.Common;
+using BIMExport.LANRITORGeometry;
 using System;
 
 namespace BIMExport.LANRITORModelObjects
@@ -11,6 +12,7 @@ namespace BIMExport.LANRITORModelObjects
     {
         private LANRITORSupport      m_support;
         private string          m_loadcase;
+        private string          m_analysis;
 
         public LANRITORSupportAssignment(LANRITORSupport support, string loadcase, LANRITORSupportSpringDistribution springDistributionType)
         {
@@ -19,6 +21,28 @@ namespace BIMExport.LANRITORModelObjects
             m_support = GlobalHelpers.getDeepCopy(support);
             m_support.setSpringDistributionType(springDistributionType);
             m_loadcase = loadcase;
+        }
+
+        /// <summary>
+        /// Support for one analysis; the subclass gives the spring distribution from its geometry.
+        /// </summary>
+        protected LANRITORSupportAssignment(LANRITORSupport support, string analysis)
+        {
+            m_support = GlobalHelpers.getDeepCopy(support);
+            m_support.setSpringDistributionType(getSpringDistributionType());
+            m_analysis = analysis;
+        }
+
+        public virtual ILPIGeometry geometry { get { return null; } }
+
+        protected virtual LANRITORSupportSpringDistribution getSpringDistributionType()
+        {
+            return LANRITORSupportSpringDistribution.Unspecified;
+        }
+
+        public string analysis
+        {
+            get { return m_analysis; }
         }
 
         public LANRITORSupport support
@@ -39,7 +63,7 @@ namespace BIMExport.LANRITORModelObjects
                 return false;
 
             // A null loadcase equals only another null loadcase.
-            return this.support.Equals(other.support) && String.Equals(this.loadcase, other.loadcase);
+            return this.support.Equals(other.support) && String.Equals(this.loadcase, other.loadcase) && String.Equals(this.analysis, other.analysis);
         }
 
         public override int GetHashCode()

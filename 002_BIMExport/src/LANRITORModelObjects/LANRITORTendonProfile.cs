@@ -1,4 +1,3 @@
-using BIMExport.Connect.LANRITORModelObjects.Validation;
 using BIMExport.LANRITORGeometry;
 using System;
 

@@ -134,7 +134,7 @@ namespace BIMExport.LANRITORWrite
             // support assignments
             foreach (LANRITORModelObjects.LANRITORSupportAssignment suppAssign in surfaceMember.supportAssignments)
             {
-                writeLANRITORBeforeAttributeAssignmentToLoadcase(suppAssign.loadcase);
+                writeLANRITORBeforeSupportAssignment(suppAssign);
                 string supportAttrName = LANRITORVariableNames.supportAttributeName(suppAssign.support);
                 m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, surfaceMemberName));
             }
@@ -214,7 +214,7 @@ namespace BIMExport.LANRITORWrite
             string lineMemberName = LANRITORVariableNames.memberName(lineMember);
             foreach (LANRITORModelObjects.LANRITORSupportAssignment suppAssign in lineMember.supportAssignments)
             {
-                writeLANRITORBeforeAttributeAssignmentToLoadcase(suppAssign.loadcase);
+                writeLANRITORBeforeSupportAssignment(suppAssign);
                 string supportAttrName = LANRITORVariableNames.supportAttributeName(suppAssign.support);
                 m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, lineMemberName));
             }
@@ -225,7 +225,7 @@ namespace BIMExport.LANRITORWrite
             string pointMemberName = LANRITORVariableNames.memberName(pointMember);
             foreach (LANRITORModelObjects.LANRITORSupportAssignment suppAssign in pointMember.supportAssignments)
             {
-                writeLANRITORBeforeAttributeAssignmentToLoadcase(suppAssign.loadcase);
+                writeLANRITORBeforeSupportAssignment(suppAssign);
                 string supportAttrName = LANRITORVariableNames.supportAttributeName(suppAssign.support);
                 m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, pointMemberName));
             }
@@ -313,6 +313,15 @@ namespace BIMExport.LANRITORWrite
         {
             m_sb.AppendLine("call assignment.setAllDefaults()");
             m_sb.AppendLine("call assignment.setLoadset(db.getLoadsets(\"loadcase\", \"all\", baseAnalysis.getName())(0))");
+        }
+
+        /// <summary>
+        /// A support given for an analysis has no loadcase: it goes to that analysis.
+        /// </summary>
+        private void writeLANRITORBeforeSupportAssignment(LANRITORModelObjects.LANRITORSupportAssignment suppAssign)
+        {
+            if (suppAssign.loadcase == null && !String.IsNullOrEmpty(suppAssign.analysis)) writeLANRITORBeforeAttributeAssignmentToAnalysis(suppAssign.analysis);
+            else writeLANRITORBeforeAttributeAssignmentToLoadcase(suppAssign.loadcase);
         }
 
         /// <summary>

@@ -2,14 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using BIMExport.PropertiesUi;
 using BIMExport.LANRITORModelObjects;
 
 using BIMExport.Common;
 using BIMExport.Common.Enums;
-using BIMExport.Common.Writers;
 using BIMExport.LANRITORWrite;
-using BIMExport.Properties;
 
 namespace BIMExport.LANRITORWrite
 {
@@ -290,7 +287,7 @@ namespace BIMExport.LANRITORWrite
 
             m_sb.AppendLine("\r\n' Create custom attributes\r\n");
 
-            foreach (var ca in m_lanritorModelData.customAttributes)
+            foreach (LANRITORCustomAttribute ca in m_lanritorModelData.customAttributes)
             {
                 m_sb.AppendLine(ca.getDefinitionLANRITORForScript(LANRITORVariableNames.customAttributeName(ca.id)));
             }
@@ -371,7 +368,7 @@ namespace BIMExport.LANRITORWrite
                 }
                 else
                 {
-                    if (volMesh.spacing.type == VolumeMeshSpacing.Uniform)
+                    if (volMesh.spacing.type == VolumeMeshSpacing.Automatic)
                     {
                         // Uniform volume spacing passes zero divisions and takes only the
                         // transition-pattern flag.
@@ -440,7 +437,7 @@ namespace BIMExport.LANRITORWrite
             string elemTypeShort = lineMesh.elementShortName;
             m_sb.AppendLine("set " + varName + " = database.createMeshLine(\"" + attrName + "\")");
 
-            if (lineMesh.spacing.type == LineMeshSpacing.Uniform)
+            if (lineMesh.spacing.type == LineMeshSpacing.Default)
             {
                 m_sb.AppendLine("call " + varName + ".setNumber(\"" + elemTypeShort + "\", 0)");
                 m_sb.AppendLine("call " + varName + ".setValue(\"uiSpacing\", \"uniform\")");
@@ -532,7 +529,7 @@ namespace BIMExport.LANRITORWrite
                 }
                 else
                 {
-                    if (surfMesh.spacing.type == SurfaceMeshSpacing.UniformNumber)
+                    if (surfMesh.spacing.type == SurfaceMeshSpacing.Automatic)
                     {
                         m_sb.AppendLine("call " + varName + ".setRegular(\"" + elemTypeShort + "\", 0, 0, true)");
                     }
@@ -698,13 +695,13 @@ namespace BIMExport.LANRITORWrite
             m_sb.AppendLine(string.Format(
                 "centroidCoords = createSectionSurfaceAndGetCentroid{0}(mainDB, aspcDB, \"{1}\")", section.id, secUtilityName));
 
-            m_sb.AppendLine(string.Format(Resources.LANRITORCreateASPCSectionStart, section.id));
+            m_sb.AppendLine(string.Format(Properties.Resources.LANRITORCreateASPCSectionStart, section.id));
             memberWriter.writeLANRITORForSurfaceFeature(lanritorSurfaceMember.surfaceFeature);
             var varName = LANRITORVariableNames.surfaceName(lanritorSurfaceMember.surfaceFeature);
             // The function returns the centroid of the section surface, which the caller assigns
             // to centroidCoords.
             m_sb.AppendLine(string.Format("    createSectionSurfaceAndGetCentroid{0} = {1}.getCentroid()", section.id, varName));
-            m_sb.AppendLine(Resources.LANRITORCreateASPCSectionEnd);
+            m_sb.AppendLine(Properties.Resources.LANRITORCreateASPCSectionEnd);
         }
 
         private void writeLANRITORForUnfleshedGeometricAttribute(LANRITORGeometricUnfleshed geometricAttribute)
@@ -805,7 +802,7 @@ namespace BIMExport.LANRITORWrite
         {
             // The resource text must define maxE, maxA, maxI, maxJ and avgL before the lines below
             // use them.
-            m_sb.AppendLine(Resources.LANRITORRigidLinkAttributes);
+            m_sb.AppendLine(Properties.Resources.LANRITORRigidLinkAttributes);
             m_sb.AppendLine("G = maxE / 2.4");
             m_sb.AppendLine("translationalStiffness = 1000 * Max(maxE*maxA/avgL, 3*maxE*maxI/avgL^3)");
             m_sb.AppendLine("rotationalStiffness = 1000 * Max(maxJ*G/avgL, maxE*maxI/avgL)");
@@ -974,7 +971,7 @@ namespace BIMExport.LANRITORWrite
 
             m_sb.AppendLine("\r\n' Create a temperature profile load attribute\r\n");
             // Any axis other than Y is written as local z.
-            string axisString = tempProfileLoad.variationAxis == LANRITORAxis.Y ? "local y" : "local z";
+            string axisString = tempProfileLoad.variationAxis == LANRITORTemperatureProfileLoad.VariationAxis.LocalY ? "local y" : "local z";
             m_sb.AppendLine("set " + varName + " = database.createLoadingTemperatureProfile(\"" + attrName + "\")");
             m_sb.AppendLine(String.Format("call {0}.setTopTemperature(\"{1}\")", varName, tempProfileLoad.tempTopSurface));
             m_sb.AppendLine(String.Format("call {0}.setBottomTemperature(\"{1}\")", varName, tempProfileLoad.tempBottomSurface));
@@ -1040,7 +1037,7 @@ namespace BIMExport.LANRITORWrite
         {
             var springValues = new List<string>();
             // Any distribution type other than Total or Line is written as "Area".
-            var distributionString = support.springDistributionType == LANRITORSupportSpringDistribution.Total ? "Total" : (
+            var distributionString = support.springDistributionType == LANRITORSupportSpringDistribution.Point ? "Total" : (
                 support.springDistributionType == LANRITORSupportSpringDistribution.Line ? "Length" : "Area");
 
             springValues.Add($"\"{distributionString}\"");

@@ -9,7 +9,6 @@ using BIMExport.Encryption;
 using BIMExport.Geometry;
 using BIMExport.Logging;
 using BIMExport.LANRITORModelObjects;
-using BIMExport.Properties;
 
 namespace BIMExport.LANRITORWrite
 {
@@ -268,14 +267,14 @@ namespace BIMExport.LANRITORWrite
 						{
 							m_sb.AppendLine();
 							m_sb.AppendLine(
-							Resources.LANRITORBeamShellSliceLinesString);
+							Properties.Resources.LANRITORBeamShellSliceLinesString);
 						}
 
 						if (m_settings.createNewDatabase)
 						{
 							m_sb.AppendLine();
 							m_sb.AppendLine(
-								Resources.LANRITORDatabaseSave);
+								Properties.Resources.LANRITORDatabaseSave);
 						}
 
 						if (m_settings.makeGeometryMergeable && m_lanritorModelData.hasMembers)
@@ -381,7 +380,7 @@ namespace BIMExport.LANRITORWrite
 				private void writeLANRITORForAttributeAssignment()
 				{
 						m_sb.AppendLine();
-						m_sb.AppendLine(Resources.LANRITORSetBaseAnalysis);
+						m_sb.AppendLine(Properties.Resources.LANRITORSetBaseAnalysis);
 						// Attribute evaluation stays locked while all assignments are written, and
 						// is unlocked once at the end.
 						m_sb.AppendLine("call db.lockAttributeEvaluation()");
@@ -511,7 +510,7 @@ namespace BIMExport.LANRITORWrite
 						m_sb.AppendLine($@"
 ' Create beam/shell slice resultants utilities
 ");
-						foreach (var utility in m_lanritorModelData.beamShellSliceResultantsUtilities)
+						foreach (LANRITORBeamShellSliceResultants utility in m_lanritorModelData.beamShellSliceResultantsUtilities)
 						{
 							writeLANRITORForBeamShellSliceResultantsUtility(utility);
 						}
