@@ -124,7 +124,7 @@ public class ReferAttributeComponent : GH_Component
         OperationProgressWindow.CancelClicked += progressWindowCancelled;
         const string message = "Connecting to LORVILOR";
         OperationProgressWindow.setMessage(this, message);
-        if (!ModellerInstanceManager.existsLorvilorInstance())
+        if (!ModellerInstanceManager.existsLusasInstance())
         {
             showErrorMessageBox("No LORVILOR instance found.");
             OperationProgressWindow.close();
