@@ -1,5 +1,4 @@
 using Grasshopper;
-using Grasshopper.Plugin;
 using System;
 
 namespace pelrora.Common

@@ -3,7 +3,6 @@ using System.Linq;
 
 using Grasshopper;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Data;
 using Grasshopper.Kernel.Types;
 using GH_IO.Serialization;
 
@@ -20,8 +19,6 @@ using LORVILOR_API = BIMExport.ModellerLink;
 using pelrora.Properties;
 using pelrora.Converter;
 using pelrora.Goos;
-using pelrora.GUI;
-using pelrora.Utility;
 using pelrora.Common;
 
 

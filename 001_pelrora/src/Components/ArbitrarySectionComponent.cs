@@ -5,7 +5,6 @@ using pelrora.Parameters;
 using BIMExport.LANRITORModelObjects;
 using BIMExport.LANRITORGeometry;
 using pelrora.Goos;
-using Grasshopper.Kernel.Geometry;
 using Rhino.Geometry;
 using pelrora.Common;
 using pelrora.Converter;

@@ -1,5 +1,4 @@
 using BIMExport.Common;
-using BIMExport.Common.ExportSettings;
 using BIMExport.LANRITORModelObjects;
 using BIMExport.LANRITORWrite;
 using BIMExport.UI;
@@ -110,7 +109,7 @@ namespace pelrora.Components {
 						return;
 					}
 
-					ExportSettings.ExportMode exportMode = m_radioModel.value ? ExportSettings.ExportMode.createNewModel : ExportSettings.ExportMode.onlyLvb;
+					ExportSettings.ExportMode exportMode = m_radioModel.value ? ExportSettings.ExportMode.NewModel : ExportSettings.ExportMode.OnlyLvb;
 
 					//Generate preview.
 					string scriptText = getLanritorSciptForPreview(modelGoo.Value.lanritorModelData);
@@ -148,7 +147,7 @@ namespace pelrora.Components {
 						return;
 					}
 
-					if (exportMode == ExportSettings.ExportMode.createNewModel && !LorvilorInstallation.existsValidInstalledLORVILORPath()) {
+					if (exportMode == ExportSettings.ExportMode.NewModel && !LorvilorInstallation.existsValidInstalledLORVILORPath()) {
 						AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Could not locate a valid LORVILOR installation.");
 						return;
 					}
@@ -172,7 +171,7 @@ namespace pelrora.Components {
 					OperationProgressWindow.CancelClicked += progressWindowCancelled;
 					OperationProgressWindow.showThreaded(new ExternalApplicationWindow(Grasshopper.Instances.DocumentEditor.Handle), true, true, true);
 
-					string modeString = exportMode == ExportSettings.ExportMode.createNewModel ? "model" : "LVB script";
+					string modeString = exportMode == ExportSettings.ExportMode.NewModel ? "model" : "LVB script";
 					OperationProgressWindow.setMessage(this, "Exporting " + modeString + " file");
 
 					//Export the model.
@@ -201,7 +200,7 @@ namespace pelrora.Components {
 		/// Read must use the same keys.
 		/// </summary>
 		public override bool Write(GH_IWriter writer) {
-			ExportSettings.ExportMode mode = m_radioModel.value ? ExportSettings.ExportMode.createNewModel : ExportSettings.ExportMode.onlyLvb;
+			ExportSettings.ExportMode mode = m_radioModel.value ? ExportSettings.ExportMode.NewModel : ExportSettings.ExportMode.OnlyLvb;
 			writer.SetInt32(STORED_EXPORT_MODE, (int)mode);
 			writer.SetString(STORED_LAST_DIR, m_lastBrowsedDirectory);
 			writer.SetString(STORED_LAST_FILENAME, m_lastExportFilename);
@@ -224,7 +223,7 @@ namespace pelrora.Components {
 		private void updateControls(ExportSettings.ExportMode mode) {
 			// Only the radio for the chosen mode is set, presumably so the radio group deselects
 			// the other one. Export mode is always read from m_radioModel.
-			if (mode == ExportSettings.ExportMode.createNewModel)
+			if (mode == ExportSettings.ExportMode.NewModel)
 				m_radioModel.value = true;
 			else
 				m_radioLvb.value = true;
@@ -349,7 +348,7 @@ namespace pelrora.Components {
 			LANRITORWriter lanritorWriter = new LANRITORWriter(m_radioModel.value ? LANRITORWriterSettings.getDefaultNewModelSettings(filepath) : LANRITORWriterSettings.getDefaultOnlyLvbSettings(Path.GetFileNameWithoutExtension(filepath)));
 			string output = lanritorWriter.getLANRITORForModel(modelData, m_prependedScript, m_appendedScript);
 			
-			if(exportMode == ExportSettings.ExportMode.createNewModel) {
+			if(exportMode == ExportSettings.ExportMode.NewModel) {
 				//Add database save commmmand to end.
 				output += "\r\ncall db.save()";
 			}
@@ -360,7 +359,7 @@ namespace pelrora.Components {
 			string lvbFilePath = m_radioModel.value ? BIMExport.Common.TempFileManager.getTempFilename(Extensions.toFlattenedString(InstanceGuid), "lvb") : filepath;
 			if (lanritorWriter.writeLANRITORToFile(output, lvbFilePath)) {
 
-				if (exportMode == ExportSettings.ExportMode.createNewModel) {
+				if (exportMode == ExportSettings.ExportMode.NewModel) {
 					//If exporting directly to a .mdl file, run LORVILOR on the script.
 					try {
 						gh_canvas.Cursor = System.Windows.Forms.Cursors.WaitCursor;

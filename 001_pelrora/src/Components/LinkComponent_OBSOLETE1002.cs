@@ -323,7 +323,7 @@ namespace pelrora.Components
 
         void exportToFile(string filepath)
         {
-            ExportSettings.ExportMode runMode = m_radioModel.value ? ExportSettings.ExportMode.Model_LinkMode : ExportSettings.ExportMode.LVB_LinkMode;
+            ExportSettings.ExportMode runMode = m_radioModel.value ? ExportSettings.ExportMode.NewModel : ExportSettings.ExportMode.OnlyLvb;
 
             // Determine script file save location.
             string outputFilename = m_radioModel.value ? TempFileManager.getTempFilename(InstanceGuid.toFlattenedString(), "elvb") : filepath;
@@ -339,7 +339,7 @@ namespace pelrora.Components
             }
 
             // The program is started only after the script file was written successfully.
-            if (runMode == ExportSettings.ExportMode.Model_LinkMode)
+            if (runMode == ExportSettings.ExportMode.NewModel)
             {
                 LorvilorInstallation.startLorvilorWithFile(outputFilename);
             }

@@ -5,7 +5,7 @@ using System;
 
 namespace pelrora.Converter
 {
-    class GHUnitsConverter : PluginBase.UnitsConverter
+    class GHUnitsConverter : BIMExport.Common.PluginBase.UnitsConverter
     {
         /// <summary>
         /// Scales a length in the active document's model units to meters, e.g. 2500 with

@@ -6,7 +6,6 @@ using BIMExport.LANRITORGeometry;
 using pelrora.Common;
 using Grasshopper.Kernel;
 using Rhino;
-using Rhino.UI;
 using BIMExport.LANRITORModelObjects;
 
 namespace pelrora.Converter

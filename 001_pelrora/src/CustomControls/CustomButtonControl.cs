@@ -1,6 +1,5 @@
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
-using pelrora.Resources;
 using System.Drawing;
 
 namespace pelrora.CustomControls

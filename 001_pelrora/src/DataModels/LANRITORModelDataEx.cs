@@ -1,6 +1,5 @@
 using BIMExport.LANRITORGeometry;
 using BIMExport.LANRITORModelObjects;
-using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;
 using pelrora.Goos;
 using Rhino.Geometry;

@@ -4,10 +4,8 @@ using System.Collections.Generic;
 using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using Grasshopper.Kernel.Special;
 
 using Rhino;
-using Rhino.DocObjects;
 using Rhino.Geometry;
 
 using pelrora.Properties;

@@ -4,14 +4,10 @@ using System.Linq;
 using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using Grasshopper.Kernel.Special;
-using Grasshopper.Kernel.Geometry;
 
 
 using Rhino;
-using Rhino.DocObjects;
 using Rhino.Geometry;
-using Rhino.Collections;
 
 using pelrora.Properties;
 using pelrora.Common;

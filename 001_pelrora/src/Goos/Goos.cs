@@ -1,23 +1,14 @@
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using pelrora.GUI.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using pelrora.Common;
 using Rhino.Geometry;
 using BIMExport.ModellerLink;
-using Rhino.DocObjects;
-using LUSAS.Structural.Criteria;
-using BHoM.Geometry;
-using BHoM.Structural.Loads;
 using BIMExport.Geometry;
 using pelrora.DataModels;
-using BIMExport.ModellerLink.NewParamTypes;
-using System.Windows.Forms.Design;
-using Rhino.Render;
 using GH_IO.Serialization;
-using pelrora.Components.Create;
 using BIMExport;
 
 namespace pelrora.Goos

@@ -2,10 +2,8 @@ using System;
 using Grasshopper;
 using Grasshopper.Kernel;
 using Grasshopper.Kernel.Types;
-using Grasshopper.Kernel.Special;
 
 using Rhino;
-using Rhino.DocObjects;
 using Rhino.Geometry;
 
 using pelrora.Properties;

@@ -2,7 +2,6 @@ using System;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using pelrora.Goos;
-using pelrora.Previews;
 using Grasshopper.GUI.Canvas;
 using System.Drawing;
 using pelrora.Properties;

@@ -3,7 +3,6 @@ using System.Drawing;
 using Grasshopper.Kernel;
 using Rhino.Geometry;
 using pelrora.Goos;
-using pelrora.Previews;
 using Grasshopper.GUI.Canvas;
 using pelrora.Properties;
 

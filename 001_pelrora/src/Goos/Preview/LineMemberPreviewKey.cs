@@ -1,10 +1,7 @@
 using BIMExport.LANRITORGeometry;
 using BIMExport.LANRITORModelObjects;
-using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;
-using pelrora.Common.SqLite;
 using pelrora.Goos.Preview;
-using pelrora.Resources;
 using Rhino.Geometry;
 using System;
 using System.Collections.Generic;

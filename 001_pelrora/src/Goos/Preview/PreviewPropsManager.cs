@@ -1,11 +1,8 @@
 using Grasshopper.GUI;
 using Grasshopper.GUI.Canvas;
-using Grasshopper.GUI.HTML;
 using Grasshopper.Kernel;
-using Grasshopper.Kernel.Special;
 using Grasshopper.Kernel.Types;
 using pelrora.Goos.Preview;
-using pelrora.Resources;
 using Rhino.Geometry;
 using System;
 using System.Linq;
