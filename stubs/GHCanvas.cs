@@ -42,7 +42,7 @@ namespace Grasshopper.GUI.Canvas
         }
 
         /// <summary>The document drawn on a new bitmap that holds all its objects, with a margin.</summary>
-        public Bitmap RenderToBitmap(int margin = 20)
+        public Bitmap RenderToBitmap(int margin = 150)
         {
             using (var probe = new Bitmap(1, 1))
             using (var probeGraphics = Graphics.FromImage(probe))
@@ -51,7 +51,7 @@ namespace Grasshopper.GUI.Canvas
                 Document.Objects.Select(o => o.Attributes).ToList().ForEach(a => a.PerformLayout());
                 Graphics = null;
             }
-            var bounds = Document.Objects.Select(o => o.Attributes is GH_Attributes a ? a.extendedBounds : o.Attributes.Bounds).Aggregate(RectangleF.Union);
+            var bounds = Document.Objects.Select(o => o.Attributes.Bounds).Aggregate(RectangleF.Union);
             var bitmap = new Bitmap((int)Math.Ceiling(bounds.Right + margin), (int)Math.Ceiling(bounds.Bottom + margin));
             using (var graphics = Graphics.FromImage(bitmap))
             {
@@ -155,7 +155,6 @@ namespace Grasshopper.Kernel
         public RectangleF Bounds { get; set; }
         public PointF Pivot { get; set; }
         public bool Selected { get; set; }
-        internal virtual RectangleF extendedBounds => Bounds;
 
         public void ExpireLayout() => m_layoutExpired = true;
         public void PerformLayout() { Layout(); m_layoutExpired = false; }

@@ -19,6 +19,7 @@ namespace Grasshopper.Kernel
         bool GetDataList<T>(int index, List<T> list);
         bool GetDataList<T>(string name, List<T> list);
         bool SetData(int index, object data);
+        bool SetData(string name, object data);
         bool SetDataList(int index, IEnumerable data);
     }
 
@@ -117,7 +118,8 @@ namespace Grasshopper.Kernel
             public IGH_Param this[int index] => m_owner.Params.Input[index];
             public int ParamCount => m_owner.Params.Input.Count;
 
-            public int AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access)
+            public int AddParameter(IGH_Param param) => AddParameter(param, param.Name, param.NickName, param.Description, param.Access);
+            public int AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item)
             {
                 param.Name = name; param.NickName = nickname; param.Description = description; param.Access = access;
                 m_owner.Params.RegisterInputParam(param);
@@ -131,20 +133,20 @@ namespace Grasshopper.Kernel
                 return AddParameter(param, name, nickname, description, access);
             }
 
-            public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_String>(name, nickname, description, access, ParamGuids.Text, new object[0]);
+            public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_String>(name, nickname, description, access, ParamGuids.Text, new object[0]);
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string defaultValue) => add<GH_String>(name, nickname, description, access, ParamGuids.Text, new object[] { defaultValue });
-            public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Number>(name, nickname, description, access, ParamGuids.Number, new object[0]);
+            public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Number>(name, nickname, description, access, ParamGuids.Number, new object[0]);
             public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double defaultValue) => add<GH_Number>(name, nickname, description, access, ParamGuids.Number, new object[] { defaultValue });
-            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Integer>(name, nickname, description, access, ParamGuids.Integer, new object[0]);
+            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Integer>(name, nickname, description, access, ParamGuids.Integer, new object[0]);
             public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int defaultValue) => add<GH_Integer>(name, nickname, description, access, ParamGuids.Integer, new object[] { defaultValue });
-            public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Boolean>(name, nickname, description, access, ParamGuids.Boolean, new object[0]);
+            public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Boolean>(name, nickname, description, access, ParamGuids.Boolean, new object[0]);
             public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool defaultValue) => add<GH_Boolean>(name, nickname, description, access, ParamGuids.Boolean, new object[] { defaultValue });
-            public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Vector>(name, nickname, description, access, ParamGuids.Vector, new object[0]);
+            public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Vector>(name, nickname, description, access, ParamGuids.Vector, new object[0]);
             public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access, Vector3d defaultValue) => add<GH_Vector>(name, nickname, description, access, ParamGuids.Vector, new object[] { defaultValue });
-            public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Point>(name, nickname, description, access, ParamGuids.Point, new object[0]);
-            public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Curve>(name, nickname, description, access, ParamGuids.Curve, new object[0]);
-            public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Brep>(name, nickname, description, access, ParamGuids.Brep, new object[0]);
-            public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_ObjectWrapper>(name, nickname, description, access, ParamGuids.Generic, new object[0]);
+            public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Point>(name, nickname, description, access, ParamGuids.Point, new object[0]);
+            public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Curve>(name, nickname, description, access, ParamGuids.Curve, new object[0]);
+            public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Brep>(name, nickname, description, access, ParamGuids.Brep, new object[0]);
+            public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_ObjectWrapper>(name, nickname, description, access, ParamGuids.Generic, new object[0]);
         }
 
         public class GH_OutputParamManager
@@ -154,7 +156,8 @@ namespace Grasshopper.Kernel
             public IGH_Param this[int index] => m_owner.Params.Output[index];
             public int ParamCount => m_owner.Params.Output.Count;
 
-            public int AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access)
+            public int AddParameter(IGH_Param param) => AddParameter(param, param.Name, param.NickName, param.Description, param.Access);
+            public int AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item)
             {
                 param.Name = name; param.NickName = nickname; param.Description = description; param.Access = access;
                 m_owner.Params.RegisterOutputParam(param);
@@ -164,15 +167,15 @@ namespace Grasshopper.Kernel
             private int add<T>(string name, string nickname, string description, GH_ParamAccess access, Guid guid) where T : class, IGH_Goo, new() =>
                 AddParameter(new GH_PersistentParam<T>(name, nickname, description, access, guid), name, nickname, description, access);
 
-            public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_String>(name, nickname, description, access, ParamGuids.Text);
-            public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Number>(name, nickname, description, access, ParamGuids.Number);
-            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Integer>(name, nickname, description, access, ParamGuids.Integer);
-            public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Boolean>(name, nickname, description, access, ParamGuids.Boolean);
-            public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Vector>(name, nickname, description, access, ParamGuids.Vector);
-            public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Point>(name, nickname, description, access, ParamGuids.Point);
-            public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Curve>(name, nickname, description, access, ParamGuids.Curve);
-            public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_Brep>(name, nickname, description, access, ParamGuids.Brep);
-            public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access) => add<GH_ObjectWrapper>(name, nickname, description, access, ParamGuids.Generic);
+            public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_String>(name, nickname, description, access, ParamGuids.Text);
+            public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Number>(name, nickname, description, access, ParamGuids.Number);
+            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Integer>(name, nickname, description, access, ParamGuids.Integer);
+            public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Boolean>(name, nickname, description, access, ParamGuids.Boolean);
+            public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Vector>(name, nickname, description, access, ParamGuids.Vector);
+            public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Point>(name, nickname, description, access, ParamGuids.Point);
+            public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Curve>(name, nickname, description, access, ParamGuids.Curve);
+            public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Brep>(name, nickname, description, access, ParamGuids.Brep);
+            public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_ObjectWrapper>(name, nickname, description, access, ParamGuids.Generic);
         }
     }
 
@@ -237,6 +240,8 @@ namespace Grasshopper.Kernel
         public bool GetDataList<T>(string name, List<T> list) => GetDataList(m_component.Params.IndexOfInputParam(name), list);
 
         public bool SetData(int index, object data) => m_component.Params.Output[index].AddVolatileData(new GH_Path(Iteration), 0, data);
+
+        public bool SetData(string name, object data) => SetData(m_component.Params.IndexOfOutputParam(name), data);
 
         public bool SetDataList(int index, IEnumerable data)
         {

@@ -60,7 +60,7 @@ namespace Grasshopper.Kernel
 
     public abstract class GH_DocumentObject : IGH_DocumentObject
     {
-        private IGH_Attributes m_attributes;
+        protected IGH_Attributes m_attributes;
         internal GH_Document m_document;
 
         protected GH_DocumentObject(string name, string nickname, string description, string category, string subCategory)
@@ -78,7 +78,7 @@ namespace Grasshopper.Kernel
         public virtual GH_Exposure Exposure => GH_Exposure.primary;
         protected virtual Bitmap Icon => null;
         public Bitmap Icon_24x24 => Icon;
-        public virtual string HelpDescription => Description;
+        protected virtual string HelpDescription => Description;
         public IGH_Attributes Attributes
         {
             get { if (m_attributes == null) CreateAttributes(); return m_attributes; }

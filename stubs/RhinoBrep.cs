@@ -38,6 +38,19 @@ namespace Rhino.Geometry
         }
 
         public override BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(grid(8));
+        internal override IEnumerable<Point3d> crcPoints() => grid(4);
+
+        /// <summary>The curve along one direction (0: u varies) at a constant parameter of the other.</summary>
+        public Curve IsoCurve(int direction, double constantParameter)
+        {
+            var varying = Domain(direction);
+            var points = Enumerable.Range(0, 33).Select(i => direction == 0
+                ? PointAt(varying.ParameterAt(i / 32.0), constantParameter)
+                : PointAt(constantParameter, varying.ParameterAt(i / 32.0))).ToList();
+            var line = new LineCurve(points[0], points[points.Count - 1]);
+            return line.GetLength() > 0 && points.All(p => Vector3d.CrossProduct(p - points[0], (points[points.Count - 1] - points[0]).unit()).Length <= 1e-9 * line.GetLength())
+                ? (Curve)line : NurbsCurve.fromPoints(points, varying);
+        }
     }
 
     public class NurbsSurfacePointList
@@ -281,5 +294,7 @@ namespace Rhino.Geometry
             m_faces.ForEach(f => box.Union(f.GetBoundingBox(accurate)));
             return box;
         }
+
+        internal override IEnumerable<Point3d> crcPoints() => m_faces.SelectMany(f => f.crcPoints());
     }
 }

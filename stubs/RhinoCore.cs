@@ -30,10 +30,23 @@ namespace Rhino
     }
 
     /// <summary>The open document: its units and tolerance, as a user's file sets them.</summary>
+    public class DocumentEventArgs : EventArgs
+    {
+        public DocumentEventArgs(RhinoDoc document) { Document = document; }
+        public RhinoDoc Document { get; }
+    }
+
     public class RhinoDoc
     {
+        private UnitSystem m_modelUnitSystem = UnitSystem.Meters;
         public static RhinoDoc ActiveDoc { get; set; } = new RhinoDoc();
-        public UnitSystem ModelUnitSystem { get; set; } = UnitSystem.Meters;
+        /// <summary>Raised when a property of a document, such as its units, changes.</summary>
+        public static event EventHandler<DocumentEventArgs> DocumentPropertiesChanged;
+        public UnitSystem ModelUnitSystem
+        {
+            get => m_modelUnitSystem;
+            set { m_modelUnitSystem = value; DocumentPropertiesChanged?.Invoke(this, new DocumentEventArgs(this)); }
+        }
         public double ModelAbsoluteTolerance { get; set; } = 0.001;
     }
 }
@@ -56,6 +69,7 @@ namespace Rhino.Geometry
         public static Point3d operator -(Point3d p, Vector3d v) => new Point3d(p.X - v.X, p.Y - v.Y, p.Z - v.Z);
         public static Vector3d operator -(Point3d a, Point3d b) => new Vector3d(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static Point3d operator +(Point3d a, Point3d b) => new Point3d(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
+        public static Point3d operator -(Point3d p) => new Point3d(-p.X, -p.Y, -p.Z);
         public static Point3d operator *(Point3d p, double s) => new Point3d(p.X * s, p.Y * s, p.Z * s);
         public static Point3d operator *(double s, Point3d p) => p * s;
         public static Point3d operator /(Point3d p, double s) => new Point3d(p.X / s, p.Y / s, p.Z / s);
@@ -317,6 +331,22 @@ namespace Rhino.Geometry
         public bool Translate(Vector3d motion) => Transform(Geometry.Transform.Translation(motion));
         public abstract BoundingBox GetBoundingBox(bool accurate);
         public bool IsValidWithLog(out string log) { log = IsValid ? string.Empty : GetType().Name + " is not valid."; return IsValid; }
+
+        /// <summary>The points whose coordinates the data checksum is made of.</summary>
+        internal virtual IEnumerable<Point3d> crcPoints() { var box = GetBoundingBox(true); return new[] { box.Min, box.Max }; }
+
+        /// <summary>A CRC-32 of the geometry's points, continuing from the given remainder.</summary>
+        public uint DataCRC(uint currentRemainder)
+        {
+            uint crc = ~currentRemainder;
+            foreach (var p in crcPoints())
+                foreach (byte b in new[] { p.X, p.Y, p.Z }.SelectMany(BitConverter.GetBytes))
+                {
+                    crc ^= b;
+                    for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+                }
+            return ~crc;
+        }
     }
 
     public class AreaMassProperties
@@ -343,4 +373,17 @@ namespace Rhino.Geometry
         }
     }
 
+}
+
+namespace Rhino.Geometry
+{
+    /// <summary>A point as a piece of geometry.</summary>
+    public class Point : GeometryBase
+    {
+        public Point(Point3d location) { Location = location; }
+        public Point3d Location { get; set; }
+        public override bool Transform(Transform xform) { Location = xform * Location; return true; }
+        public override BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(Location, Location);
+        internal override IEnumerable<Point3d> crcPoints() => new[] { Location };
+    }
 }

@@ -78,6 +78,7 @@ namespace Rhino.Geometry
         }
 
         public override BoundingBox GetBoundingBox(bool accurate) => new BoundingBox(samplePoints(64));
+        internal override IEnumerable<Point3d> crcPoints() => samplePoints(32);
 
         public double[] DivideByCount(int segmentCount, bool includeEnds)
         {

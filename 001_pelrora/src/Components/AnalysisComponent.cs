@@ -69,7 +69,7 @@ namespace pelrora.Components
               GH_ParamAccess.list);
             string gravityDescription = ComponentTooltips.buildInputParameterTooltipDescription(
               "Add gravity to specific loadcases or the entire analysis.",
-                isOptional: false, componentLongNames: GravityComponent.COMPONENT_LONG_NAME);
+                false, GravityComponent.COMPONENT_LONG_NAME);
             pManager.AddParameter(new GravityParameter(), "Gravity",
                 "Grav", gravityDescription, GH_ParamAccess.list);
             this.Params.Input[2].Optional = true;

@@ -35,7 +35,7 @@ namespace pelrora.Components
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
             string lnMeshDescription = ComponentTooltips.buildInputParameterTooltipDescription("Line mesh to assign.",
-                isOptional: false, componentLongNames: LineMeshComponent.COMPONENT_LONG_NAME);
+                false, LineMeshComponent.COMPONENT_LONG_NAME);
             pManager.AddParameter(new LineMeshParameter(), "Line mesh", "LnMsh",
                             lnMeshDescription, GH_ParamAccess.item);
             pManager.AddNumberParameter("Beta angle", "Beta",

@@ -44,7 +44,7 @@ namespace pelrora.Components
             pManager.AddBrepParameter("Brep", "B",
               "Brep to assign the area load to.", GH_ParamAccess.list);
             string loadDescription = ComponentTooltips.buildInputParameterTooltipDescription("Area load to assign (any specified moments will be ignored).",
-                isOptional: false, componentLongNames: LoadComponent.COMPONENT_LONG_NAME);
+                false, LoadComponent.COMPONENT_LONG_NAME);
             pManager.AddParameter(new LoadParameter(), "Load",
                 "L", loadDescription, GH_ParamAccess.item);
             pManager.AddTextParameter("Loadcase", "LC",

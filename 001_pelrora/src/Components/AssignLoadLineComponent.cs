@@ -44,7 +44,7 @@ namespace pelrora.Components
             pManager.AddCurveParameter("Curve", "Crv",
               "Curves to assign the load to.", GH_ParamAccess.list);
             string loadDescription = ComponentTooltips.buildInputParameterTooltipDescription("Load to assign.",
-                isOptional: false, componentLongNames: LoadComponent.COMPONENT_LONG_NAME);
+                false, LoadComponent.COMPONENT_LONG_NAME);
             pManager.AddParameter(new LoadParameter(), "Load",
                 "L", loadDescription, GH_ParamAccess.item);
             pManager.AddTextParameter("Loadcase", "LC",

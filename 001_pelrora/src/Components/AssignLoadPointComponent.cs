@@ -45,7 +45,7 @@ namespace pelrora.Components
             pManager.AddPointParameter("Point", "Pt",
               "Points to assign the load to. Only actual member nodes are allowed, eg line member endpoints.", GH_ParamAccess.list);
             string loadDescription = ComponentTooltips.buildInputParameterTooltipDescription("Load to assign.",
-                isOptional: false, componentLongNames: LoadComponent.COMPONENT_LONG_NAME);
+                false, LoadComponent.COMPONENT_LONG_NAME);
             pManager.AddParameter(new LoadParameter(), "Load",
                 "L", loadDescription, GH_ParamAccess.item);
             pManager.AddTextParameter("Loadcase", "LC",

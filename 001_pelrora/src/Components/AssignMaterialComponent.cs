@@ -35,7 +35,7 @@ namespace pelrora.Components
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
             string materialDescription = ComponentTooltips.buildInputParameterTooltipDescription("Material to assign.",
-                isOptional: false, componentLongNames: new[] { IsotropicMaterialComponent.COMPONENT_LONG_NAME, LibraryMaterialComponent.COMPONENT_LONG_NAME });
+                false, new[] { IsotropicMaterialComponent.COMPONENT_LONG_NAME, LibraryMaterialComponent.COMPONENT_LONG_NAME });
             pManager.AddParameter(new MaterialParameter(), "Material",
                 "Mat", materialDescription, GH_ParamAccess.item);
             pManager.AddTextParameter("Analysis", "An",

@@ -42,7 +42,7 @@ namespace pelrora.Components
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
             string inputTooltipDescription = ComponentTooltips.buildInputParameterTooltipDescription("Section to assign.",
-                isList: false, componentNamesThatCanBeUsed: new string[] { ArbitrarySectionComponent.COMPONENT_LONG_NAME,
+                false, new string[] { ArbitrarySectionComponent.COMPONENT_LONG_NAME,
                                                                            ParametricSectionComponent.COMPONENT_LONG_NAME,
                                                                            LibrarySectionComponent.COMPONENT_LONG_NAME });
 

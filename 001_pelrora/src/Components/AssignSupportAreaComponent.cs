@@ -43,7 +43,7 @@ namespace pelrora.Components
         {
             pManager.AddBrepParameter("Brep", "B", "Brep to assign the load to. ", GH_ParamAccess.list);
             string inputTooltipDescription = ComponentTooltips.buildInputParameterTooltipDescription("Support to assign.",
-                isList: false, componentNamesThatCanBeUsed: new[] { SupportComponent.COMPONENT_LONG_NAME });
+                false, new[] { SupportComponent.COMPONENT_LONG_NAME });
             pManager.AddParameter(new SupportParameter(), "Support", "Sup", inputTooltipDescription, GH_ParamAccess.item);
             pManager.AddTextParameter("Analysis", "An", "Optional analysis for the assignment. " +
                 "If left empty, the base analysis will be assumed.", GH_ParamAccess.item);

@@ -39,7 +39,7 @@ namespace pelrora.Components
         protected override void RegisterInputParams(GH_InputParamManager pManager)
         {
             string inputTooltipDescription = ComponentTooltips.buildInputParameterTooltipDescription("Surface section to assign.",
-                isList: false, componentNamesThatCanBeUsed: new string[] { SurfaceSectionComponent.COMPONENT_LONG_NAME });
+                false, new string[] { SurfaceSectionComponent.COMPONENT_LONG_NAME });
 
             pManager.AddParameter(new SurfaceSectionParameter(), "Section", "SurfSec", inputTooltipDescription, GH_ParamAccess.item);
             pManager.AddTextParameter("Analysis", "An", "Analysis to assign the surface section to. " +

@@ -147,7 +147,7 @@ namespace pelrora.Components {
 						return;
 					}
 
-					if (exportMode == ExportSettings.ExportMode.NewModel && !LorvilorInstallation.existsValidInstalledLORVILORPath()) {
+					if (exportMode == ExportSettings.ExportMode.NewModel && !LusasInstallation.existsValidInstalledLUSASPath()) {
 						AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Could not locate a valid LORVILOR installation.");
 						return;
 					}
@@ -368,7 +368,7 @@ namespace pelrora.Components {
 						// target folder, with no interaction and no visible window.
 						string command = "run=\"" + lvbFilePath + "\" FEACWD=\"" + Path.GetDirectoryName(filepath) + "\" INTERACT=NO VISIBLE=NO SKIPSCRIPTS=TRUE";
 						try {
-							process = LorvilorInstallation.tryRunLatestLorvilorM(command);
+							process = LusasInstallation.tryRunLatestLusasM(command);
 						}
 						catch {
 							AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Could not run LORVILOR executable. Please make sure LORVILOR is installed and try again.");

@@ -22,7 +22,7 @@ namespace pelrora.Components
         #region components settings
         public static readonly string COMPONENT_LONG_NAME = "Line mesh";
         const int DEFAULT_DIVISIONS = 4;
-        const LANRITORAnalysisCategory DEFAULT_ANALYSIS_CATEGORY = LANRITORAnalysisCategory.Beam;
+        const LANRITORAnalysisCategory DEFAULT_ANALYSIS_CATEGORY = LANRITORAnalysisCategory.Structural3D;
         const LineMeshElementOrder DEFAULT_ELEMENT_ORDER = LineMeshElementOrder.Linear;
         #endregion
 
@@ -176,7 +176,7 @@ namespace pelrora.Components
                 else
                 {
                     // handle older files that didn't have this item
-                    storedCategory = LANRITORAnalysisCategory.Beam.ToString();
+                    storedCategory = LANRITORAnalysisCategory.Structural3D.ToString();
                 }
 
                 string storedType = reader.GetString(STORED_MESH_TYPE);

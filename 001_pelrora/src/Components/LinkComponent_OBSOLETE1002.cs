@@ -250,7 +250,7 @@ namespace pelrora.Components
             if (m_radioModel.value)
             {
                 // Determine if LORVILOR is installed.
-                if(!LorvilorInstallation.existsValidInstalledLORVILORPath())
+                if(!LusasInstallation.existsValidInstalledLUSASPath())
                 {
                     AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Could not locate a valid LORVILOR installation.");
                     return;
@@ -341,7 +341,7 @@ namespace pelrora.Components
             // The program is started only after the script file was written successfully.
             if (runMode == ExportSettings.ExportMode.NewModel)
             {
-                LorvilorInstallation.startLorvilorWithFile(outputFilename);
+                LusasInstallation.startLusasWithFile(outputFilename);
             }
         }
 

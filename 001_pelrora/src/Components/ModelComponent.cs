@@ -272,7 +272,7 @@ namespace pelrora.Components
             m_analysisCategoryList.tag = categoryOptions;
             m_analysisCategoryList.SelectedIndexChanged += analysisCategorySelectionChanged;
             attributes.layoutControl.addControl(3, 0, m_analysisCategoryList);
-            m_analysisCategoryList.selectItem(LANRITORAnalysisCategory.Type3D.getDescription());
+            m_analysisCategoryList.selectItem(LANRITORAnalysisCategory.Structural3D.getDescription());
         }
 
         private void analysisCategorySelectionChanged(object sender, CustomControls.DropdownListSelectedIndexEventArgs e)

@@ -79,15 +79,15 @@ public class SupportComponent : GH_Component
             // gives a spring, with uX = 0 it gives fixed.
             if (springValues[i] > 0)
             {
-                states[i] = SupportState.spring;
+                states[i] = SupportState.Spring;
             }
             else if (fixedConditions[i])
             {
-                states[i] = SupportState.fixed_;
+                states[i] = SupportState.Fixed;
             }
             else
             {
-                states[i] = SupportState.free;
+                states[i] = SupportState.Free;
             }
         }
 

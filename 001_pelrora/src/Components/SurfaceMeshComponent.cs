@@ -189,7 +189,7 @@ namespace pelrora.Components
                 {
                     // By default, try and select "Buildings and Structures".
                     // Legacy files don't have this value so default to the historical value.
-                    category = BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory.BuildingsAndStructures.ToString();
+                    category = BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory.Structural3D.ToString();
                 }
                 string type = reader.GetString(STORED_MESH_TYPE);
                 string shape = reader.GetString(STORED_MESH_SHAPE);
@@ -203,8 +203,8 @@ namespace pelrora.Components
             {
                 // Fallback used when any stored value is missing or cannot be parsed; regularity
                 // resets to Regular.
-                BIMExport.LANRITORModelObjects.SurfaceMeshType meshType = BIMExport.LANRITORModelObjects.LANRITORSurfaceMesh.getDefaultTypeForAnalysisCategory(BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory.BuildingsAndStructures);
-                updateControls(BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory.BuildingsAndStructures, meshType, DEFAULT_SHAPE, DEFAULT_ELEMENT_ORDER, 0);
+                BIMExport.LANRITORModelObjects.SurfaceMeshType meshType = BIMExport.LANRITORModelObjects.LANRITORSurfaceMesh.getDefaultTypeForAnalysisCategory(BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory.Structural3D);
+                updateControls(BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory.Structural3D, meshType, DEFAULT_SHAPE, DEFAULT_ELEMENT_ORDER, 0);
             }
             return base.Read(reader);
         }
@@ -401,9 +401,9 @@ namespace pelrora.Components
 //- Private .........................................................................
 
         private const int DEFAULT_DIVISIONS = 4;
-        private const BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory DEFAULT_ANALYSIS_CATEGORY = BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory.BuildingsAndStructures;
+        private const BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory DEFAULT_ANALYSIS_CATEGORY = BIMExport.LANRITORModelObjects.LANRITORAnalysisCategory.Structural3D;
         private const BIMExport.LANRITORModelObjects.SurfaceMeshElementOrder DEFAULT_ELEMENT_ORDER = BIMExport.LANRITORModelObjects.SurfaceMeshElementOrder.Linear;
-        private const BIMExport.LANRITORModelObjects.SurfaceMeshShape DEFAULT_SHAPE = BIMExport.LANRITORModelObjects.SurfaceMeshShape.Quad;
+        private const BIMExport.LANRITORModelObjects.SurfaceMeshShape DEFAULT_SHAPE = BIMExport.LANRITORModelObjects.SurfaceMeshShape.Quadrilateral;
         private const int DEFAULT_REGULARITY = 0;
 
         // File saving and retrieval

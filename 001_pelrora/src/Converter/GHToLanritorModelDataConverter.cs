@@ -426,7 +426,7 @@ namespace pelrora.Converter
                 {
                     // Links are mapped against members that already exist, so this step must
                     // follow line and surface conversion.
-                    var lanritorRigidLink = rigidLinkConverter.getConvertedRigidLink(lanritorPoint1, lanritorPoint2);
+                    var lanritorRigidLink = rigidLinkConverter.getConvertedRigidLink(lanritorPoint1, lanritorPoint2) ?? throw new LANRITORRigidLinkConverter.RigidLinkCouldNotBeMappedToMember();
                     lanritorRigidLink.addToGroup(getAutoGroupName(rigidLinkGoo.componentId));
                     lanritorModelData.addRigidLink(lanritorRigidLink);
                 }
@@ -502,7 +502,7 @@ namespace pelrora.Converter
                     var rhinoPoints = pointSuppGoo.points;
                     // Each point becomes its own assignment that shares one support value and one
                     // analysis.
-                    var lanritorPoints = rhinoPoints.Select(p => p.rhinoPointToLANRITORPoint(convertCornerPointToCenterPoint: true)).ToList();
+                    var lanritorPoints = rhinoPoints.Select(p => p.rhinoPointToLANRITORPoint(convertUnits: true)).ToList();
                     // An empty analysis falls back to the base analysis when there is one.
                     // Otherwise it stays empty, and empty is accepted by the later check.
                     string analysis = string.IsNullOrEmpty(pointSuppGoo.analysis) && !string.IsNullOrEmpty(baseAnalysis) ? baseAnalysis : pointSuppGoo.analysis;
@@ -545,7 +545,7 @@ namespace pelrora.Converter
                 if (assignment is AssignLoadPointGoo pointLoadGoo)
                 {
                     var rhinoPoints = pointLoadGoo.points;
-                    var lanritorPoints = rhinoPoints.Select(p => p.rhinoPointToLANRITORPoint(convertCornerPointToCenterPoint: true)).ToList();
+                    var lanritorPoints = rhinoPoints.Select(p => p.rhinoPointToLANRITORPoint(convertUnits: true)).ToList();
                     // A single load object is shared by every point of this assignment.
                     LANRITORConcentratedPointLoad load = new LANRITORConcentratedPointLoad(pointLoadGoo.Value.loadValues, pointLoadGoo.Value.name);
 

@@ -21,7 +21,7 @@ namespace pelrora.Converter
             m_unitsConverter = new GHUnitsConverter(unitSet);
         }
 
-        internal static List<LANRITORCurve> rhinoCurvesToLANRITORCurves(IEnumerable<Curve> curves)
+        internal static List<LANRITORCurve> rhinoCurvesToLANRITORCurves(this IEnumerable<Curve> curves)
         {
             List<LANRITORCurve> converted = new List<LANRITORCurve>();
 
@@ -31,7 +31,7 @@ namespace pelrora.Converter
                 {
                     // Polycurves are split into their segments, so one input curve can yield
                     // several outputs. Null input curves are skipped.
-                    converted.AddRange(crv.GetSubCurves().Select(c => rhinoCurveToLANRITORCurve(c)));
+                    converted.AddRange(crv.getSubCurves().Select(c => rhinoCurveToLANRITORCurve(c)));
                 }
             }
 
@@ -108,10 +108,10 @@ namespace pelrora.Converter
 
             // The circle's reference direction runs from the centre to the start point, so the
             // start position is preserved.
-            return new LANRITORCircle(radius, centerPt, BIMExport.Geometry.Vector3d.fromPoints(centerPt, startPt), rhinoVectorToLANRITORVector(crvPlane.Normal));
+            return LANRITORCircle.create(centerPt, radius, BIMExport.Geometry.Vector3d.fromPoints(centerPt, startPt), rhinoVectorToLANRITORVector(crvPlane.Normal));
         }
 
-        internal static List<(LANRITORSurface, BrepFace)> rhinoBrepToLANRITORSurfaces(Brep brep, out List<(GH_RuntimeMessageLevel, string)> conversionMessages)
+        internal static List<(LANRITORSurface, BrepFace)> rhinoBrepToLANRITORSurfaces(this Brep brep, out List<(GH_RuntimeMessageLevel, string)> conversionMessages)
         {
             conversionMessages = new List<(GH_RuntimeMessageLevel, string)>();
 
@@ -199,11 +199,11 @@ namespace pelrora.Converter
                     {
                         // Pole placeholders are removed; a planar loop takes only real edge
                         // curves.
-                        LANRITORPlanarCurveLoop outerLoop = new LANRITORPlanarCurveLoop(outerLoopcurves.Where(c => c != null));
+                        LANRITORPlanarCurveLoop outerLoop = LANRITORPlanarCurveLoop.create(outerLoopcurves.Where(c => c != null));
 
-                        List<LANRITORPlanarCurveLoop> innerLoops = innerLoopscurves.Select(curves => new LANRITORPlanarCurveLoop(curves)).ToList();
+                        List<LANRITORPlanarCurveLoop> planarInnerLoops = innerLoopscurves.Select(curves => LANRITORPlanarCurveLoop.create(curves)).ToList();
 
-                        convertedSurfaces.Add((new LANRITORPlanarSurface(outerLoop, innerLoops), surface));
+                        convertedSurfaces.Add((new LANRITORPlanarSurface(outerLoop, planarInnerLoops), surface));
                         continue;
                     }
                     catch
@@ -391,7 +391,7 @@ namespace pelrora.Converter
                 throw new InvalidOperationException("Arc is not planar!");
 
             // The arc is always marked as the short arc between its end points.
-            return new LANRITORArc(startPt, endPt, centerPt, radius, rhinoVectorToLANRITORVector(plane.Normal), LANRITORArc.ArcType.SHORT);
+            return new LANRITORArc(startPt, endPt, centerPt, radius, rhinoVectorToLANRITORVector(plane.Normal), LANRITORArc.ArcType.Minor);
         }
 
         #region Elements of Cast
@@ -399,7 +399,7 @@ namespace pelrora.Converter
         /// <summary>
         /// With convertUnits false, coordinates pass through in model units.
         /// </summary>
-        public static LANRITORPoint rhinoPointToLANRITORPoint(Point3d point, bool convertUnits = true)
+        public static LANRITORPoint rhinoPointToLANRITORPoint(this Point3d point, bool convertUnits = true)
         {
 
             if (convertUnits)
@@ -441,7 +441,7 @@ namespace pelrora.Converter
             }
         }
 
-        public static Curve lanritorCurveToRhinoCurve(LANRITORCurve curve, bool convertUnits = true)
+        public static Curve lanritorCurveToRhinoCurve(this LANRITORCurve curve, bool convertUnits = true)
         {
             //Case line
             if (curve is LANRITORLine line)
@@ -454,7 +454,7 @@ namespace pelrora.Converter
                 // its side and its direction.
                 return new ArcCurve(new Arc(
                     lanritorPtToRhinoPt(arc.startPoint, convertUnits),
-                    lanritorPtToRhinoPt(arc.middlePoint, convertUnits),
+                    lanritorPtToRhinoPt(arc.midPoint, convertUnits),
                     lanritorPtToRhinoPt(arc.endPoint, convertUnits)
                     ));
             }

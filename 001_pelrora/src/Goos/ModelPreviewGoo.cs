@@ -165,8 +165,8 @@ namespace pelrora.Goos
             {
                 foreach (LANRITORRigidLink link in m_modelGoo.Value.lanritorModelData.rigidLinks)
                 {
-                    Point3d startPt = GeometryConversions.lanritorPtToRhinoPt(link.startPointMapping.point);
-                    Point3d endPt   = GeometryConversions.lanritorPtToRhinoPt(link.endPointMapping.point);
+                    Point3d startPt = GeometryConversions.lanritorPtToRhinoPt(link.primary.point);
+                    Point3d endPt   = GeometryConversions.lanritorPtToRhinoPt(link.secondary.point);
                     args.Pipeline.DrawLine(new Line(startPt, endPt), Color.FromArgb(255, 80, 80, 80));
                     // Each rigid link is drawn as a grey line with a "Z" label at its midpoint.
                     previewManager.draw2dText("Z", (startPt + endPt) / 2, Color.FromArgb(255, 80, 80, 80));
@@ -580,7 +580,7 @@ namespace pelrora.Goos
             double         fixedSegLength = scale * 0.4;
             // Each sub-curve is divided on its own, so kinks and segment ends always get a symbol
             // point. Where two segments meet, the shared end point appears twice.
-            Curve[]        curveSubs      = curve.GetSubCurves();
+            Curve[]        curveSubs      = curve.getSubCurves();
             
             foreach (Curve seg in curveSubs)
             {              
@@ -651,15 +651,15 @@ namespace pelrora.Goos
             {
                 // The first three states are translations along X, Y and Z. The states at indices
                 // 3 to 5 are rotations about those same axes.
-                if (support.supportStates[k] == SupportState.FREE)
+                if (support.supportStates[k] == SupportState.Free)
                 {
                     continue;
                 }
-                if (support.supportStates[k] == SupportState.FIXED)
+                if (support.supportStates[k] == SupportState.Fixed)
                 {
                     previewManager.drawArrowProp(point, m_previewDirections[k], Color.DarkGreen);
                 }
-                else if (support.supportStates[k] == SupportState.SPRING)
+                else if (support.supportStates[k] == SupportState.Spring)
                 {
                     previewManager.drawSpringProp(point, m_previewDirections[k], Color.DarkGreen);
                 }
@@ -667,15 +667,15 @@ namespace pelrora.Goos
             //Moment vectors
             for (int k = 3; k < 6; k++)
             {
-                if (support.supportStates[k] == SupportState.FREE)
+                if (support.supportStates[k] == SupportState.Free)
                 {
                     continue;
                 }
-                if (support.supportStates[k] == SupportState.FIXED)
+                if (support.supportStates[k] == SupportState.Fixed)
                 {
                     previewManager.drawArcWithArrow(point, m_previewDirections[k - 3], Color.DarkGreen);
                 }
-                else if (support.supportStates[k] == SupportState.SPRING)
+                else if (support.supportStates[k] == SupportState.Spring)
                 {
                     previewManager.drawPlanarSpiral(point, m_previewDirections[k - 3], Color.DarkGreen);
                 }

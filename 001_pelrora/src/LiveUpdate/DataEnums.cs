@@ -16,6 +16,7 @@ namespace pelrora.LiveUpdate
     {
         Line = 1,
         Surface = 2,
-        RigidLink = 3
+        RigidLink = 3,
+        Point = 4
     }
 }

@@ -75,13 +75,17 @@ namespace pelrora.Parameters
 
                     // Casts are tried in this order; an item castable to several types becomes the
                     // first that succeeds.
-                    if (data.CastTo<LineMemberGoo>(out var lmg))
+                    LineMemberGoo lmg = null;
+                    RigidLinkGoo rlg = null;
+                    SurfaceMemberGoo smg = null;
+                    TendonProfileGoo tpg = null;
+                    if (data.CastTo(ref lmg))
                         branch[i] = lmg;
-                    else if (data.CastTo<RigidLinkGoo>(out var rlg))
+                    else if (data.CastTo(ref rlg))
                         branch[i] = rlg;
-                    else if (data.CastTo<SurfaceMemberGoo>(out var smg))
+                    else if (data.CastTo(ref smg))
                         branch[i] = smg;
-                    else if (data.CastTo<TendonProfileGoo>(out var tpg))
+                    else if (data.CastTo(ref tpg))
                         branch[i] = tpg;
                     else
                     {

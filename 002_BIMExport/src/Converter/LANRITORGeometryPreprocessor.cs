@@ -99,6 +99,44 @@ namespace BIMExport.Converter
             return newSurfaceMember;
         }
         
+        /// <summary>
+        /// Splits the surface member's edges where a line member ends on them, so that the line
+        /// and the edge meet at a shared point.
+        /// </summary>
+        public void mapSurfaceEdgesCommonWithLineMembers(LANRITORSurfaceMember surfaceMember)
+        {
+            var edges = surfaceMember.outerLineMembers.ToList();
+            splitSurfaceEdgesAtPoints(surfaceMember, m_lanritorModelData.lineMembers.Where(l => !edges.Contains(l)).SelectMany(l => new[] { l.curve.startPoint, l.curve.endPoint }));
+        }
+
+        /// <summary>
+        /// Splits the edges of every surface member where an edge of another surface member ends
+        /// on them, so that neighbouring surfaces share their edge lines.
+        /// </summary>
+        public void mapCommonSurfaceEdges()
+        {
+            foreach (var surfaceMember in m_lanritorModelData.surfaceMembers.ToList())
+            {
+                var otherEdges = m_lanritorModelData.surfaceMembers.Where(s => s != surfaceMember).SelectMany(s => s.outerLineMembers);
+                splitSurfaceEdgesAtPoints(surfaceMember, otherEdges.SelectMany(l => new[] { l.curve.startPoint, l.curve.endPoint }).ToList());
+            }
+        }
+
+        /// <summary>
+        /// Replaces the surface member by one whose edges are split at the points that lie inside
+        /// them; a member with no such point stays as it is.
+        /// </summary>
+        private void splitSurfaceEdgesAtPoints(LANRITORSurfaceMember surfaceMember, IEnumerable<LANRITORPoint> points)
+        {
+            var intersections = (from edge in surfaceMember.outerLineMembers
+                                 from point in points.Distinct()
+                                 where edge.curve.contains(point) && !point.coincidesWith(edge.curve.startPoint) && !point.coincidesWith(edge.curve.endPoint)
+                                 select new LANRITORCurveCurveIntersection(point, edge.curve.getPointParametricPosition(point))).ToList();
+            if (intersections.Count == 0) return;
+            splitSurfaceEdgesAtIntersections(surfaceMember, intersections);
+            m_lanritorModelData.removeSurfaceMember(surfaceMember);
+        }
+
         private class LANRITORGeometryLineMemberPreprocessor
         {
             private LANRITORModelData m_lanritorModelData;

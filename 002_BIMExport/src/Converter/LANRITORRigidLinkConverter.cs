@@ -203,5 +203,6 @@ namespace BIMExport.Converter
         }
 
         public class CouldNotCreateLinksWithUniquePrimaryPoints : Exception { }
+        public class RigidLinkCouldNotBeMappedToMember : Exception { }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace BIMExport.LANRITORModelObjects
 {
@@ -27,6 +28,10 @@ namespace BIMExport.LANRITORModelObjects
 
         public LANRITORLoad load { get { return m_load; } }
         public LANRITORLoadcaseAssignmentScope loadAssignmentScope { get { return m_loadAssignmentScope; } }
+        /// <summary>
+        /// The first loadcase of a specific scope, such as the one given by name; null for other scopes.
+        /// </summary>
+        public string loadcase { get { return (m_loadAssignmentScope as LANRITORLoadcaseAssignmentScopeSpecific)?.loadcases.FirstOrDefault(); } }
 
         public override bool Equals(object obj)
         {

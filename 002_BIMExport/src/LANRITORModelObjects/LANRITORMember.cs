@@ -35,6 +35,10 @@ namespace BIMExport.LANRITORModelObjects
         /// and a later assignment to the same key replaces the earlier one.
         /// </summary>
         private Dictionary<string, LANRITORSupportAssignment> m_supportAssignments = new Dictionary<string, LANRITORSupportAssignment>();
+        /// <summary>
+        /// Supports given for an analysis: a member may hold several, each on its own geometry.
+        /// </summary>
+        private List<LANRITORSupportAssignment> m_analysisSupportAssignments = new List<LANRITORSupportAssignment>();
 
         /// <summary>
         /// At most one activate or deactivate attribute per loadcase; the last one assigned wins.
@@ -87,7 +91,7 @@ namespace BIMExport.LANRITORModelObjects
         {
             get
             {
-                return m_supportAssignments.Values;
+                return m_supportAssignments.Values.Concat(m_analysisSupportAssignments);
             }
         }
 
@@ -251,6 +255,11 @@ namespace BIMExport.LANRITORModelObjects
                 throw new ArgumentException($"Loadcase {supportAssignment.loadcase} does not exist in the model.");
             }
             m_lanritorModelData.addToModel(supportAssignment.support);
+            if (supportAssignment.analysis != null)
+            {
+                if (!m_analysisSupportAssignments.Contains(supportAssignment)) m_analysisSupportAssignments.Add(supportAssignment);
+                return;
+            }
             // dictionary is not an ordered collection
             string key = supportAssignment.loadcase ?? string.Empty;
             if (!m_supportAssignments.ContainsKey(key))
@@ -311,6 +320,20 @@ namespace BIMExport.LANRITORModelObjects
                 return m_supportAssignments[string.Empty];
             }
             return null;
+        }
+
+        /// <summary>
+        /// The supports given for the analysis; where it has none, those of the base analysis, then
+        /// those given for all analyses.
+        /// </summary>
+        public IEnumerable<LANRITORSupportAssignment> getSupportAssignmentsActiveInAnalysis(string analysis)
+        {
+            foreach (string candidate in new[] { analysis ?? string.Empty, m_lanritorModelData.baseAnalysis ?? string.Empty, string.Empty })
+            {
+                var found = m_analysisSupportAssignments.Where(s => string.Equals(s.analysis, candidate)).ToList();
+                if (found.Count > 0) return found;
+            }
+            return Enumerable.Empty<LANRITORSupportAssignment>();
         }
 
         /// <summary>

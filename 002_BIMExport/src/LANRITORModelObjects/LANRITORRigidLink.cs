@@ -17,6 +17,15 @@ namespace BIMExport.LANRITORModelObjects
             throw new System.Exception("Could not find a joint type for the specified analysis category.");
         }
 
+        /// <summary>
+        /// A link belongs to a group through its two points.
+        /// </summary>
+        public void addToGroup(string groupName)
+        {
+            primary.addToGroup(groupName);
+            secondary.addToGroup(groupName);
+        }
+
         private LANRITORRigidLink(string name, JointBetweenPointsType type, LANRITORPointMember master, LANRITORPointMember slave) : base(name, type, master, slave)
         {
         }

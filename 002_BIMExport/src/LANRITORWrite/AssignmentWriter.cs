@@ -136,7 +136,7 @@ namespace BIMExport.LANRITORWrite
             {
                 writeLANRITORBeforeSupportAssignment(suppAssign);
                 string supportAttrName = LANRITORVariableNames.supportAttributeName(suppAssign.support);
-                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, surfaceMemberName));
+                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, supportTargetName(surfaceMember, suppAssign)));
             }
 
             // load assignments
@@ -216,7 +216,7 @@ namespace BIMExport.LANRITORWrite
             {
                 writeLANRITORBeforeSupportAssignment(suppAssign);
                 string supportAttrName = LANRITORVariableNames.supportAttributeName(suppAssign.support);
-                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, lineMemberName));
+                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, supportTargetName(lineMember, suppAssign)));
             }
         }
 
@@ -313,6 +313,17 @@ namespace BIMExport.LANRITORWrite
         {
             m_sb.AppendLine("call assignment.setAllDefaults()");
             m_sb.AppendLine("call assignment.setLoadset(db.getLoadsets(\"loadcase\", \"all\", baseAnalysis.getName())(0))");
+        }
+
+        /// <summary>
+        /// A support on a point or a line of the member goes to the point or line member there; any
+        /// other support goes to the member itself.
+        /// </summary>
+        private string supportTargetName(LANRITORModelObjects.LANRITORMember member, LANRITORModelObjects.LANRITORSupportAssignment suppAssign)
+        {
+            LANRITORModelObjects.LANRITORMember target = suppAssign.geometry is LANRITORGeometry.LANRITORPoint point ? m_lanritorModelData.getPointMemberAt(point)
+                : suppAssign.geometry is LANRITORGeometry.LANRITORCurve curve && !(member is LANRITORModelObjects.LANRITORLineMember) ? m_lanritorModelData.getLineMemberAt(curve) : null;
+            return LANRITORVariableNames.memberName(target ?? member);
         }
 
         /// <summary>
