@@ -227,12 +227,13 @@ namespace Grasshopper.Kernel
         public bool GetDataList<T>(int index, List<T> list)
         {
             var param = m_component.Params.Input[index];
-            var items = param.VolatileData.AllData(true).ToList();
+            var items = param.VolatileData.AllData(false).ToList();
             if (items.Count == 0) return false;
+            // Empty items are handed on as nulls, for the component to report.
             foreach (var item in items)
             {
                 T value = default;
-                if (convert(param, item, ref value)) list.Add(value);
+                if (item == null || convert(param, item, ref value)) list.Add(value);
             }
             return true;
         }

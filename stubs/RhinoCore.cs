@@ -197,7 +197,7 @@ namespace Rhino.Geometry
         public Arc(Point3d start, Point3d interior, Point3d end)
         {
             Vector3d a = start - end, b = interior - end, axb = Vector3d.CrossProduct(a, b);
-            Point3d center = end + Vector3d.CrossProduct(a * (b * b) - b * (a * a), axb) / (2 * (axb * axb));
+            Point3d center = end + Vector3d.CrossProduct(b * (a * a) - a * (b * b), axb) / (2 * (axb * axb));
             var plane = new Plane(center, start - center, interior - center);
             Plane = plane;
             Radius = center.DistanceTo(start);

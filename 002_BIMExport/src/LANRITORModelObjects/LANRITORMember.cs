@@ -238,6 +238,13 @@ namespace BIMExport.LANRITORModelObjects
         /// </summary>
         public void assignLoad(LANRITORLoadAssignment loadAssignment)
         {
+            // A point load given to a line or surface member at one of its points goes to the point
+            // member there, the only member that takes concentrated loads.
+            if (loadAssignment is LANRITORLoadAssignmentPoint pointLoad && !(this is LANRITORPointMember) && m_lanritorModelData.getPointMemberAt(pointLoad.point) is LANRITORPointMember pointMember)
+            {
+                pointMember.assignLoad(loadAssignment);
+                return;
+            }
             validateAssignedLoad(loadAssignment);
             m_lanritorModelData.addToModel(loadAssignment.load);
             m_loadAssignments.Add(loadAssignment);

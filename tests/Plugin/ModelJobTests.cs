@@ -1,0 +1,154 @@
+using System;
+using System.Linq;
+using BIMExport.LANRITORWrite;
+using Grasshopper.Kernel;
+using pelrora.Goos;
+using Rhino.Geometry;
+using Xunit;
+using static Tests.Plugin.Host;
+
+namespace Tests.Plugin
+{
+    public class ModelJobTests
+    {
+        private static readonly Curve BEAM = new LineCurve(new Point3d(0, 0, 0), new Point3d(10, 0, 0));
+        private static readonly Curve ARCH = new ArcCurve(new Arc(new Point3d(10, 0, 0), new Point3d(15, 5, 0), new Point3d(20, 0, 0)));
+
+        /// <summary>
+        /// The example's definition: members with their attributes, supports and a load assigned,
+        /// an analysis with gravity, and the Model component.
+        /// </summary>
+        internal static IGH_Component buildModel()
+        {
+            newDocument();
+            var material = place("IsotropicMaterialComponent");
+            set(material, 0, "Steel");
+            set(material, 1, 210e9);
+            set(material, 2, 0.3);
+            set(material, 3, 7850.0);
+            var section = place("ParametricSectionComponent");
+            restore(section, "SectionType", "I");
+            set(section, 0, "I 300");
+            set(section, 1, 0.15, 0.3, 0.012, 0.008);
+            var lineMesh = place("LineMeshComponent");
+            set(lineMesh, 0, "Beam mesh");
+            set(lineMesh, 1, 4);
+            var beams = place("LineMemberComponent");
+            set(beams, 0, BEAM, ARCH);
+            wire(material, 0, beams, 1);
+            wire(section, 0, beams, 2);
+            wire(lineMesh, 0, beams, 3);
+
+            var slabSection = place("SurfaceSectionComponent");
+            set(slabSection, 1, 0.25);
+            var slab = place("SurfaceMemberComponent");
+            set(slab, 0, Brep.CreateFromCornerPoints(new Point3d(0, 0, 0), new Point3d(10, 0, 0), new Point3d(10, 8, 0), new Point3d(0, 8, 0), 0.001));
+            wire(material, 0, slab, 1);
+            wire(slabSection, 0, slab, 2);
+            wire(place("SurfaceMeshComponent"), 0, slab, 3);
+
+            var support = place("SupportComponent");
+            set(support, 0, "Pinned");
+            restore(support, "Stored_FixedConditions", new byte[] { 1, 1, 1, 0, 0, 0 });
+            var supports = place("AssignSupportPointComponent");
+            set(supports, 0, new Point3d(0, 0, 0), new Point3d(20, 0, 0));
+            wire(support, 0, supports, 1);
+            var load = place("LoadComponent");
+            set(load, 0, "Point load");
+            set(load, 1, new Vector3d(0, 0, -10000));
+            var loads = place("AssignLoadPointComponent");
+            set(loads, 0, new Point3d(10, 0, 0));
+            set(loads, 2, "Dead");
+            wire(load, 0, loads, 1);
+            var gravity = place("GravityComponent");
+            set(gravity, 0, 1.0);
+            set(gravity, 1, "Dead");
+            var analysis = place("AnalysisComponent");
+            set(analysis, 0, "Static");
+            set(analysis, 1, "Dead");
+            wire(gravity, 0, analysis, 2);
+
+            var model = place("ModelComponent");
+            wire(beams, 0, model, 0);
+            wire(slab, 0, model, 0);
+            wire(analysis, 0, model, 1);
+            wire(supports, 0, model, 2);
+            wire(loads, 0, model, 2);
+            return model;
+        }
+
+        [Fact]
+        public void ModelOfMembersAnalysisAndAssignmentsIsWrittenAsScript()
+        {
+            var model = buildModel();
+            document.NewSolution(true);
+
+            Assert.Empty(errors(model));
+            var modelGoo = (ModelGoo)output(model).Single();
+            var script = new LANRITORWriter(LANRITORWriterSettings.getDefaultOnlyLvbSettings(null)).getLANRITORForModel(modelGoo.Value.lanritorModelData);
+
+            Assert.Contains("call geometryData.setCreateMethod(\"arc\")", script);
+            Assert.Contains("surfaceLines.createSurface(geometryData)", script);
+            Assert.Contains("database.createIsotropicMaterial(\"Steel\",210000000000, 0.3, 7850)", script);
+            Assert.Contains(".setType(\"I\")", script);
+            Assert.Contains("database.createMeshLine(\"Beam mesh\")", script);
+            Assert.Contains("database.createSupportStructural(\"Pinned\")", script);
+            Assert.Contains("call attrSup0.setStructural(\"R\", \"R\", \"R\", \"F\", \"F\", \"F\"", script);
+            Assert.Contains("database.createLoadingConcentrated(\"Point load\")", script);
+            Assert.Contains("set analysis = database.createAnalysisStructural(\"Static\"", script);
+            Assert.Contains("call loadcase.addGravity(true)", script);
+            // The supports go to the two end points, the load to the point where the beam meets the arch.
+            var pointAssignments = script.Split('\n').Where(l => l.Contains(".assignTo(point")).ToList();
+            Assert.Equal(2, pointAssignments.Count(l => l.Contains("attrSup0")));
+            Assert.Single(pointAssignments, l => l.Contains("attrConcPointLoad0"));
+        }
+
+        [Fact]
+        public void LineMemberComponentMakesOneMemberPerCurveSegment()
+        {
+            newDocument();
+            var beams = place("LineMemberComponent");
+            var polyline = new PolyCurve();
+            polyline.Append(BEAM);
+            polyline.Append(ARCH);
+            set(beams, 0, polyline);
+            document.NewSolution(true);
+
+            var members = output(beams).Cast<LineMemberGoo>().ToList();
+            Assert.Equal(2, members.Count);
+            Assert.IsType<BIMExport.LANRITORGeometry.LANRITORLine>(members[0].Value.curve);
+            Assert.IsType<BIMExport.LANRITORGeometry.LANRITORArc>(members[1].Value.curve);
+            Assert.Equal(5, ((BIMExport.LANRITORGeometry.LANRITORArc)members[1].Value.curve).radius, 6);
+            Assert.Single(output(beams, 1));
+        }
+
+        [Fact]
+        public void RigidLinkComponentLinksTwoPoints()
+        {
+            newDocument();
+            var link = place("RigidLinkComponent");
+            set(link, 0, new Point3d(0, 0, 0));
+            set(link, 1, new Point3d(0, 0, 3));
+            document.NewSolution(true);
+
+            var goo = (RigidLinkGoo)output(link).Single();
+            Assert.Equal(new Point3d(0, 0, 3), goo.Value.point2);
+            Assert.Equal(link.InstanceGuid, goo.componentId);
+        }
+
+        [Fact]
+        public void ModelComponentRejectsInvalidMembersAndOtherUnits()
+        {
+            var model = buildModel();
+            wire(place("LoadComponent"), 0, model, 0);
+            document.NewSolution(true);
+            Assert.Contains("At least 1 invalid member has been specified.", errors(model));
+
+            model = buildModel();
+            Rhino.RhinoDoc.ActiveDoc.ModelUnitSystem = Rhino.UnitSystem.Millimeters;
+            document.NewSolution(true);
+            Assert.Contains("Make sure the selected length units match with Rhino's model units to proceed.", errors(model));
+            Assert.Empty(output(model));
+        }
+    }
+}
