@@ -84,7 +84,7 @@ namespace Example
             var slabSection = place("SurfaceSectionComponent", 0, 500);
             set(slabSection, 1, 0.25);
             var slabMesh = place("SurfaceMeshComponent", 0, 640);
-            set(slabMesh, 0, 4);
+            set(slabMesh, 1, 4);
             var slab = place("SurfaceMemberComponent", 260, 300);
             set(slab, 0, Brep.CreateFromCornerPoints(new Point3d(0, 0, 0), new Point3d(10, 0, 0), new Point3d(10, 8, 0), new Point3d(0, 8, 0), 0.001));
             wire(material, 0, slab, 1);

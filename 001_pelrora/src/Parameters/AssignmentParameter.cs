@@ -9,28 +9,18 @@ using pelrora.Properties;
 namespace pelrora.Parameters
 {
     /// <summary>
-    /// Takes the load and support assignments of points, lines and areas.
+    /// A hidden parameter that takes goos of several kinds; items of any other kind are replaced
+    /// by null, with a warning.
     /// </summary>
-    public class AssignmentParameter : GH_Param<IGH_Goo>
+    public abstract class MixedGooParameter : GH_Param<IGH_Goo>
     {
-        public static readonly string PARAMETER_LONG_NAME = "Assignment";
+        private readonly Type[] m_acceptedTypes;
 
-        private static readonly Type[] ASSIGNMENT_TYPES =
+        protected MixedGooParameter(string name, string nickname, string description, string subcategory, params Type[] acceptedTypes)
+            : base(name, nickname, description, "LORVILOR", subcategory, GH_ParamAccess.item)
         {
-            typeof(AssignLoadPointGoo), typeof(AssignLoadLineGoo), typeof(AssignLoadAreaGoo),
-            typeof(AssignSupportPointGoo), typeof(AssignSupportLineGoo), typeof(AssignSupportAreaGoo)
-        };
-
-        public AssignmentParameter()
-            : base(PARAMETER_LONG_NAME, "Asg",
-                  "Attribute assignment.", "LORVILOR",
-                  "Assignments", GH_ParamAccess.item)
-        {
+            m_acceptedTypes = acceptedTypes;
         }
-
-        public override Guid ComponentGuid => new Guid("3c1d0f5e-8b3f-4f0e-9a57-5d2e4c7b9a10");
-
-        protected override Bitmap Icon => Resources.assign_material;
 
         public override GH_Exposure Exposure => GH_Exposure.hidden;
 
@@ -39,9 +29,6 @@ namespace pelrora.Parameters
             return new GH_ObjectWrapper();
         }
 
-        /// <summary>
-        /// Items of any other type are replaced by null, with a warning.
-        /// </summary>
         protected override void OnVolatileDataCollected()
         {
             foreach (var branch in m_data.Branches)
@@ -49,15 +36,47 @@ namespace pelrora.Parameters
                 for (int i = 0; i < branch.Count; i++)
                 {
                     var data = branch[i];
-                    if (data == null || ASSIGNMENT_TYPES.Any(t => t.IsInstanceOfType(data)))
+                    if (data == null || m_acceptedTypes.Any(t => t.IsInstanceOfType(data)))
                         continue;
 
-                    AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, $"Data conversion failed from type {data.TypeName} to {PARAMETER_LONG_NAME}.");
+                    AddRuntimeMessage(GH_RuntimeMessageLevel.Warning, $"Data conversion failed from type {data.TypeName} to {Name}.");
                     branch[i] = null;
                 }
             }
 
             m_data.Flatten();
         }
+    }
+
+    /// <summary>
+    /// Takes the load and support assignments of points, lines and areas.
+    /// </summary>
+    public class AssignmentParameter : MixedGooParameter
+    {
+        public AssignmentParameter()
+            : base("Assignment", "Asg", "Attribute assignment.", "Assignments",
+                  typeof(AssignLoadPointGoo), typeof(AssignLoadLineGoo), typeof(AssignLoadAreaGoo),
+                  typeof(AssignSupportPointGoo), typeof(AssignSupportLineGoo), typeof(AssignSupportAreaGoo))
+        {
+        }
+
+        public override Guid ComponentGuid => new Guid("3c1d0f5e-8b3f-4f0e-9a57-5d2e4c7b9a10");
+
+        protected override Bitmap Icon => Resources.assign_material;
+    }
+
+    /// <summary>
+    /// Takes custom attributes and attributes referred by name.
+    /// </summary>
+    public class CustomAttributeParameter : MixedGooParameter
+    {
+        public CustomAttributeParameter()
+            : base("Custom attribute", "CA", "Custom attribute.", "Attributes", typeof(CustomAttributeGoo), typeof(ReferredAttributeGoo))
+        {
+        }
+
+        public override Guid ComponentGuid => new Guid("8e3f6a2b-1c4d-4b7e-a95f-0d2c6e8b4a71");
+
+        protected override Bitmap Icon => Resources.custom_attribute;
     }
 }

@@ -104,17 +104,6 @@ namespace pelrora.Parameters
         protected override Bitmap Icon => Resources.assign_area_support;
     }
 
-    public class CustomAttributeParameter : HiddenParameter<CustomAttributeGoo>
-    {
-        public CustomAttributeParameter() : base("Custom attribute", "CA", "Custom attribute.", "Attributes")
-        {
-        }
-
-        public override Guid ComponentGuid => new Guid("f3765f46-d122-49d8-b098-09749e74c09a");
-
-        protected override Bitmap Icon => Resources.custom_attribute;
-    }
-
     public class GravityParameter : HiddenParameter<GravityGoo>
     {
         public GravityParameter() : base("Gravity", "G", "Gravity load.", "Model")

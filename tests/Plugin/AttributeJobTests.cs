@@ -1,0 +1,79 @@
+using System.Linq;
+using Grasshopper.Kernel;
+using Rhino.Geometry;
+using Xunit;
+using static Tests.Plugin.Host;
+
+namespace Tests.Plugin
+{
+    /// <summary>
+    /// Each attribute and assignment component run from its inputs to its output, as on the canvas.
+    /// </summary>
+    public class AttributeJobTests
+    {
+        private static readonly Curve LINE = new LineCurve(new Point3d(0, 0, 0), new Point3d(4, 0, 0));
+        private static readonly Brep PLATE = Brep.CreateFromCornerPoints(new Point3d(0, 0, 0), new Point3d(4, 0, 0), new Point3d(4, 4, 0), new Point3d(0, 4, 0), 0.001);
+
+        private static string run(IGH_Component component)
+        {
+            document.NewSolution(true);
+            Assert.Empty(errors(component));
+            return string.Join("|", output(component).Select(o => o?.ToString()));
+        }
+
+        private static IGH_Component with(string name, params object[][] inputs)
+        {
+            newDocument();
+            var component = place(name);
+            for (int i = 0; i < inputs.Length; i++)
+                if (inputs[i] != null) set(component, i, inputs[i]);
+            return component;
+        }
+
+        private static IGH_Component fed(string name, string source, object[][] sourceInputs, params object[][] inputs)
+        {
+            var feeder = with(source, sourceInputs);
+            var component = place(name);
+            for (int i = 0; i < inputs.Length; i++)
+                if (inputs[i] != null) set(component, i, inputs[i]);
+            wire(feeder, 0, component, inputs.Length > 0 && inputs[0] == null ? 0 : 1);
+            return component;
+        }
+
+        private static object[] v(params object[] values) => values;
+
+        private static System.Collections.Generic.IEnumerable<object> rectangle(double width, double height)
+        {
+            var corners = new[] { new Point3d(0, 0, 0), new Point3d(width, 0, 0), new Point3d(width, height, 0), new Point3d(0, height, 0) };
+            return corners.Select((c, i) => (object)new LineCurve(c, corners[(i + 1) % 4]));
+        }
+
+        [Fact]
+        public void AttributeComponents()
+        {
+            Assert.Equal("E:30000 ν:0.2 ρ:2.4 θ:1E-05", run(with("IsotropicMaterialComponent", v("C30"), v(30000.0), v(0.2), v(2.4), v(1e-5))));
+            Assert.Contains("Arbitrary", run(with("ArbitrarySectionComponent", v("Box"), rectangle(1, 2).ToArray())));
+            Assert.Equal("Slab d=0.3 ez=0.05", run(with("SurfaceSectionComponent", v("Slab"), v(0.3), v(0.05))));
+            Assert.Contains("Divisions 6", run(with("LineMeshComponent", v("Mesh"), v(6))));
+            Assert.Contains("Start:", run(with("LineMeshReleasesComponent")));
+            Assert.Contains("Divisions", run(with("SurfaceMeshComponent", v("Mesh"), v(3))));
+            Assert.Equal("FX:1 FY:2 FZ:3 MX:0 MY:0 MZ:4 ", run(with("LoadComponent", v("L1"), v(new Vector3d(1, 2, 3)), v(new Vector3d(0, 0, 4)))));
+            Assert.Contains("ux:Spring", run(with("SupportComponent", v("Springs"), v(new Vector3d(500, 0, 0)))));
+            Assert.NotEmpty(run(with("CustomAttributeComponent", v("set attr = database.createLoadingBody(\"Body\")"), v("call attr.assignTo(%MEMBER%, assignment)"))));
+            Assert.Contains("Fixed", run(with("ReferAttributeComponent", v("Fixed"), v("support"))));
+            Assert.NotEmpty(run(with("TendonProfileComponent", v("Tendon"), v(LINE))));
+        }
+
+        [Fact]
+        public void AssignmentComponents()
+        {
+            Assert.NotEmpty(run(fed("AssignMaterialComponent", "IsotropicMaterialComponent", new[] { v("C30"), v(30000.0), v(0.2), v(2.4) }, null, v("Static"))));
+            Assert.NotEmpty(run(fed("AssignSurfaceSectionComponent", "SurfaceSectionComponent", new[] { v("Slab"), v(0.3) }, null, v("Static"))));
+            Assert.NotEmpty(run(fed("AssignLineMeshComponent", "LineMeshComponent", new[] { v("Mesh"), v(6) }, null, v(30.0))));
+            Assert.NotEmpty(run(fed("AssignLoadLineComponent", "LoadComponent", new[] { v("L1"), v(new Vector3d(0, 0, -1)) }, v(LINE), null, v("Dead"))));
+            Assert.NotEmpty(run(fed("AssignLoadAreaComponent", "LoadComponent", new[] { v("L1"), v(new Vector3d(0, 0, -1)) }, v(PLATE), null, v("Dead"))));
+            Assert.NotEmpty(run(fed("AssignSupportLineComponent", "SupportComponent", new[] { v("S") }, v(LINE), null, v("Static"))));
+            Assert.NotEmpty(run(fed("AssignSupportAreaComponent", "SupportComponent", new[] { v("S") }, v(PLATE), null, v("Static"))));
+        }
+    }
+}
