@@ -270,8 +270,11 @@ namespace pelrora.Components {
 		private void exportModeChanged(object sender, CustomRadioValueChangedEventArgs e) {
 			// Only the radio being switched on triggers a new solve, so one mode change does not
 			// solve twice.
-			if (e.value)
+			if (e.value) {
+				// The two radios are one group: switching one on switches the other off.
+				(sender == m_radioModel ? m_radioLvb : m_radioModel).value = false;
 				Extensions.forceSolution(this);
+			}
 		}
 
 		public override void AddedToDocument(GH_Document document) {
