@@ -9,7 +9,7 @@ namespace Tests.Plugin
     /// <summary>
     /// Each attribute and assignment component run from its inputs to its output, as on the canvas.
     /// </summary>
-    public class AttributeJobTests
+    public class AttributeJobTests : Host.Test
     {
         private static readonly Curve LINE = new LineCurve(new Point3d(0, 0, 0), new Point3d(4, 0, 0));
         private static readonly Brep PLATE = Brep.CreateFromCornerPoints(new Point3d(0, 0, 0), new Point3d(4, 0, 0), new Point3d(4, 4, 0), new Point3d(0, 4, 0), 0.001);

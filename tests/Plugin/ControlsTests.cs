@@ -13,7 +13,7 @@ namespace Tests.Plugin
     /// <summary>
     /// The components' own controls, clicked on the canvas, and their settings saved and read back.
     /// </summary>
-    public class ControlsTests
+    public class ControlsTests : Host.Test
     {
         private static object field(object owner, string name) => owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 

@@ -12,8 +12,16 @@ namespace Tests.Plugin
     /// The host's part, as the example does it: the plug-in loaded once through the component
     /// server, and a new document on a canvas for each test.
     /// </summary>
-    internal static class Host
+    public static class Host
     {
+        /// <summary>
+        /// Loads the plug-in before a test's code that names its types is compiled.
+        /// </summary>
+        public abstract class Test
+        {
+            protected Test() { _ = server; }
+        }
+
         private static GH_ComponentServer s_server;
 
         internal static GH_ComponentServer server
@@ -22,7 +30,10 @@ namespace Tests.Plugin
             {
                 if (s_server == null)
                 {
-                    Instances.ComponentServer.LoadExternalAssembly(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "pelrora.gha"));
+                    string plugin = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "pelrora.gha");
+                    // The tests name the plug-in's types too; they are found in the loaded plug-in.
+                    System.AppDomain.CurrentDomain.AssemblyResolve += (sender, e) => e.Name.StartsWith("pelrora,") ? System.Reflection.Assembly.LoadFrom(plugin) : null;
+                    Instances.ComponentServer.LoadExternalAssembly(plugin);
                     s_server = Instances.ComponentServer;
                 }
                 return s_server;

@@ -9,7 +9,7 @@ using static Tests.Plugin.Host;
 
 namespace Tests.Plugin
 {
-    public class ModelJobTests
+    public class ModelJobTests : Host.Test
     {
         private static readonly Curve BEAM = new LineCurve(new Point3d(0, 0, 0), new Point3d(10, 0, 0));
         private static readonly Curve ARCH = new ArcCurve(new Arc(new Point3d(10, 0, 0), new Point3d(15, 5, 0), new Point3d(20, 0, 0)));

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Plugin
 {
-    public class PluginLoadTests
+    public class PluginLoadTests : Host.Test
     {
         [Fact]
         public void EveryObjectOfThePluginIsCreatedWithItsParametersAndAttributes()
