@@ -74,6 +74,7 @@ namespace Tests.Plugin
         {
             var archive = new GH_IO.Serialization.GH_LooseChunk(component.Name);
             if (value is byte[] bytes) archive.SetByteArray(key, bytes);
+            else if (value is bool flag) archive.SetBoolean(key, flag);
             else archive.SetString(key, (string)value);
             component.Read(archive);
         }

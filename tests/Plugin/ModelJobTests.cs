@@ -137,6 +137,24 @@ namespace Tests.Plugin
         }
 
         [Fact]
+        public void TheFirstOfSeveralBaseAnalysesIsTheBase()
+        {
+            var model = buildModel();
+            foreach (var name in new[] { "Wind", "Snow" })
+            {
+                var analysis = place("AnalysisComponent");
+                set(analysis, 0, name);
+                set(analysis, 1, name + " load");
+                restore(analysis, "Stored_IsBaseAnalysis", true);
+                wire(analysis, 0, model, 1);
+            }
+            document.NewSolution(true);
+
+            Assert.Contains("Multiple analyses marked as base. Wind will be treated as the base analysis.", model.RuntimeMessages(GH_RuntimeMessageLevel.Warning));
+            Assert.Equal("Wind", ((ModelGoo)output(model).Single()).Value.lanritorModelData.baseAnalysis);
+        }
+
+        [Fact]
         public void ModelComponentRejectsInvalidMembersAndOtherUnits()
         {
             var model = buildModel();

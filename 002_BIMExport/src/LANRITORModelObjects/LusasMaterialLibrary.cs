@@ -156,7 +156,7 @@ namespace BIMExport.LANRITORModelObjects
             LANRITORIsotropicMaterial associatedMaterial = null;
             if (success)
             {
-                associatedMaterial = new LANRITORIsotropicMaterial("", E, Nu, _alpha, density);
+                associatedMaterial = new LANRITORIsotropicMaterial("", E, Nu, density, _alpha);
             }
 
             foreach (var region in regions.Split(';'))
