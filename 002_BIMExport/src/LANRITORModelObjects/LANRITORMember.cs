@@ -36,7 +36,8 @@ namespace BIMExport.LANRITORModelObjects
         /// </summary>
         private Dictionary<string, LANRITORSupportAssignment> m_supportAssignments = new Dictionary<string, LANRITORSupportAssignment>();
         /// <summary>
-        /// Supports given for an analysis: a member may hold several, each on its own geometry.
+        /// Supports given for an analysis or on a geometry: a member may hold several, each on its
+        /// own geometry.
         /// </summary>
         private List<LANRITORSupportAssignment> m_analysisSupportAssignments = new List<LANRITORSupportAssignment>();
 
@@ -238,14 +239,10 @@ namespace BIMExport.LANRITORModelObjects
         /// </summary>
         public void assignLoad(LANRITORLoadAssignment loadAssignment)
         {
-            // A point load given to a line or surface member at one of its points goes to the point
-            // member there, the only member that takes concentrated loads.
-            if (loadAssignment is LANRITORLoadAssignmentPoint pointLoad && !(this is LANRITORPointMember) && m_lanritorModelData.getPointMemberAt(pointLoad.point) is LANRITORPointMember pointMember)
-            {
-                pointMember.assignLoad(loadAssignment);
-                return;
-            }
-            validateAssignedLoad(loadAssignment);
+            // A point load at one of the member's points is kept with the member and written to the
+            // point member there, so it is checked as the point member's.
+            LANRITORMember loadedMember = loadAssignment is LANRITORLoadAssignmentPoint pointLoad ? m_lanritorModelData.getPointMemberAt(pointLoad.point) ?? this : this;
+            loadedMember.validateAssignedLoad(loadAssignment);
             m_lanritorModelData.addToModel(loadAssignment.load);
             m_loadAssignments.Add(loadAssignment);
         }
@@ -262,7 +259,7 @@ namespace BIMExport.LANRITORModelObjects
                 throw new ArgumentException($"Loadcase {supportAssignment.loadcase} does not exist in the model.");
             }
             m_lanritorModelData.addToModel(supportAssignment.support);
-            if (supportAssignment.analysis != null)
+            if (supportAssignment.analysis != null || supportAssignment.geometry != null)
             {
                 if (!m_analysisSupportAssignments.Contains(supportAssignment)) m_analysisSupportAssignments.Add(supportAssignment);
                 return;
@@ -337,7 +334,7 @@ namespace BIMExport.LANRITORModelObjects
         {
             foreach (string candidate in new[] { analysis ?? string.Empty, m_lanritorModelData.baseAnalysis ?? string.Empty, string.Empty })
             {
-                var found = m_analysisSupportAssignments.Where(s => string.Equals(s.analysis, candidate)).ToList();
+                var found = m_analysisSupportAssignments.Where(s => string.Equals(s.analysis ?? string.Empty, candidate)).ToList();
                 if (found.Count > 0) return found;
             }
             return Enumerable.Empty<LANRITORSupportAssignment>();

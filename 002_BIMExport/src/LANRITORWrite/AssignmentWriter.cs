@@ -136,7 +136,7 @@ namespace BIMExport.LANRITORWrite
             {
                 writeLANRITORBeforeSupportAssignment(suppAssign);
                 string supportAttrName = LANRITORVariableNames.supportAttributeName(suppAssign.support);
-                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, supportTargetName(surfaceMember, suppAssign)));
+                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, geometryTargetName(surfaceMember, suppAssign.geometry)));
             }
 
             // load assignments
@@ -144,7 +144,7 @@ namespace BIMExport.LANRITORWrite
             {
                 writeLANRITORBeforeLoadAssignment(loadAssignment);
                 string loadAttrName = LANRITORVariableNames.loadAttributeName(loadAssignment.load);
-                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", loadAttrName, surfaceMemberName));
+                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", loadAttrName, geometryTargetName(surfaceMember, (loadAssignment as LANRITORModelObjects.LANRITORLoadAssignmentPoint)?.point)));
             }
 
             writeLANRITORForReferredAttributeAssignments(surfaceMember);
@@ -216,7 +216,7 @@ namespace BIMExport.LANRITORWrite
             {
                 writeLANRITORBeforeSupportAssignment(suppAssign);
                 string supportAttrName = LANRITORVariableNames.supportAttributeName(suppAssign.support);
-                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, supportTargetName(lineMember, suppAssign)));
+                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", supportAttrName, geometryTargetName(lineMember, suppAssign.geometry)));
             }
         }
 
@@ -277,7 +277,7 @@ namespace BIMExport.LANRITORWrite
             {
                 string loadAttrName = LANRITORVariableNames.loadAttributeName(laodAssign.load);
                 writeLANRITORBeforeLoadAssignment(laodAssign);
-                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", loadAttrName, lineMemberName));
+                m_sb.AppendLine(String.Format("call {0}.assignTo({1}, assignment)", loadAttrName, geometryTargetName(lineMember, (laodAssign as LANRITORModelObjects.LANRITORLoadAssignmentPoint)?.point)));
             }
         }
 
@@ -316,13 +316,13 @@ namespace BIMExport.LANRITORWrite
         }
 
         /// <summary>
-        /// A support on a point or a line of the member goes to the point or line member there; any
-        /// other support goes to the member itself.
+        /// An attribute on a point or a line of the member goes to the point or line member there;
+        /// any other goes to the member itself.
         /// </summary>
-        private string supportTargetName(LANRITORModelObjects.LANRITORMember member, LANRITORModelObjects.LANRITORSupportAssignment suppAssign)
+        private string geometryTargetName(LANRITORModelObjects.LANRITORMember member, LANRITORGeometry.ILPIGeometry geometry)
         {
-            LANRITORModelObjects.LANRITORMember target = suppAssign.geometry is LANRITORGeometry.LANRITORPoint point ? m_lanritorModelData.getPointMemberAt(point)
-                : suppAssign.geometry is LANRITORGeometry.LANRITORCurve curve && !(member is LANRITORModelObjects.LANRITORLineMember) ? m_lanritorModelData.getLineMemberAt(curve) : null;
+            LANRITORModelObjects.LANRITORMember target = geometry is LANRITORGeometry.LANRITORPoint point ? m_lanritorModelData.getPointMemberAt(point)
+                : geometry is LANRITORGeometry.LANRITORCurve curve && !(member is LANRITORModelObjects.LANRITORLineMember) ? m_lanritorModelData.getLineMemberAt(curve) : null;
             return LANRITORVariableNames.memberName(target ?? member);
         }
 
