@@ -111,61 +111,30 @@ namespace Grasshopper.Kernel
             return base.Read(reader);
         }
 
-        public class GH_InputParamManager
+        /// <summary>The parameters of one side of a component; inputs and outputs add them alike.</summary>
+        public abstract class GH_ParamManager
         {
-            private readonly GH_Component m_owner;
-            internal GH_InputParamManager(GH_Component owner) { m_owner = owner; }
-            public IGH_Param this[int index] => m_owner.Params.Input[index];
-            public int ParamCount => m_owner.Params.Input.Count;
+            protected readonly GH_Component m_owner;
+            internal GH_ParamManager(GH_Component owner) { m_owner = owner; }
+            protected abstract List<IGH_Param> parameters { get; }
+            protected abstract void register(IGH_Param param);
+            public IGH_Param this[int index] => parameters[index];
+            public int ParamCount => parameters.Count;
 
             public int AddParameter(IGH_Param param) => AddParameter(param, param.Name, param.NickName, param.Description, param.Access);
             public int AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item)
             {
                 param.Name = name; param.NickName = nickname; param.Description = description; param.Access = access;
-                m_owner.Params.RegisterInputParam(param);
-                return m_owner.Params.Input.Count - 1;
+                register(param);
+                return parameters.Count - 1;
             }
 
-            private int add<T>(string name, string nickname, string description, GH_ParamAccess access, Guid guid, object[] defaults) where T : class, IGH_Goo, new()
+            protected int add<T>(string name, string nickname, string description, GH_ParamAccess access, Guid guid, params object[] defaults) where T : class, IGH_Goo, new()
             {
                 var param = new GH_PersistentParam<T>(name, nickname, description, access, guid);
                 if (defaults.Length > 0) param.SetPersistentData(defaults);
                 return AddParameter(param, name, nickname, description, access);
             }
-
-            public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_String>(name, nickname, description, access, ParamGuids.Text, new object[0]);
-            public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string defaultValue) => add<GH_String>(name, nickname, description, access, ParamGuids.Text, new object[] { defaultValue });
-            public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Number>(name, nickname, description, access, ParamGuids.Number, new object[0]);
-            public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double defaultValue) => add<GH_Number>(name, nickname, description, access, ParamGuids.Number, new object[] { defaultValue });
-            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Integer>(name, nickname, description, access, ParamGuids.Integer, new object[0]);
-            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int defaultValue) => add<GH_Integer>(name, nickname, description, access, ParamGuids.Integer, new object[] { defaultValue });
-            public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Boolean>(name, nickname, description, access, ParamGuids.Boolean, new object[0]);
-            public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool defaultValue) => add<GH_Boolean>(name, nickname, description, access, ParamGuids.Boolean, new object[] { defaultValue });
-            public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Vector>(name, nickname, description, access, ParamGuids.Vector, new object[0]);
-            public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access, Vector3d defaultValue) => add<GH_Vector>(name, nickname, description, access, ParamGuids.Vector, new object[] { defaultValue });
-            public int AddPointParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Point>(name, nickname, description, access, ParamGuids.Point, new object[0]);
-            public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Curve>(name, nickname, description, access, ParamGuids.Curve, new object[0]);
-            public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Brep>(name, nickname, description, access, ParamGuids.Brep, new object[0]);
-            public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_ObjectWrapper>(name, nickname, description, access, ParamGuids.Generic, new object[0]);
-        }
-
-        public class GH_OutputParamManager
-        {
-            private readonly GH_Component m_owner;
-            internal GH_OutputParamManager(GH_Component owner) { m_owner = owner; }
-            public IGH_Param this[int index] => m_owner.Params.Output[index];
-            public int ParamCount => m_owner.Params.Output.Count;
-
-            public int AddParameter(IGH_Param param) => AddParameter(param, param.Name, param.NickName, param.Description, param.Access);
-            public int AddParameter(IGH_Param param, string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item)
-            {
-                param.Name = name; param.NickName = nickname; param.Description = description; param.Access = access;
-                m_owner.Params.RegisterOutputParam(param);
-                return m_owner.Params.Output.Count - 1;
-            }
-
-            private int add<T>(string name, string nickname, string description, GH_ParamAccess access, Guid guid) where T : class, IGH_Goo, new() =>
-                AddParameter(new GH_PersistentParam<T>(name, nickname, description, access, guid), name, nickname, description, access);
 
             public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_String>(name, nickname, description, access, ParamGuids.Text);
             public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Number>(name, nickname, description, access, ParamGuids.Number);
@@ -176,6 +145,27 @@ namespace Grasshopper.Kernel
             public int AddCurveParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Curve>(name, nickname, description, access, ParamGuids.Curve);
             public int AddBrepParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_Brep>(name, nickname, description, access, ParamGuids.Brep);
             public int AddGenericParameter(string name, string nickname, string description, GH_ParamAccess access = GH_ParamAccess.item) => add<GH_ObjectWrapper>(name, nickname, description, access, ParamGuids.Generic);
+        }
+
+        /// <summary>Inputs may also be given a value of their own, used where nothing is wired in.</summary>
+        public class GH_InputParamManager : GH_ParamManager
+        {
+            internal GH_InputParamManager(GH_Component owner) : base(owner) { }
+            protected override List<IGH_Param> parameters => m_owner.Params.Input;
+            protected override void register(IGH_Param param) => m_owner.Params.RegisterInputParam(param);
+
+            public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access, string defaultValue) => add<GH_String>(name, nickname, description, access, ParamGuids.Text, defaultValue);
+            public int AddNumberParameter(string name, string nickname, string description, GH_ParamAccess access, double defaultValue) => add<GH_Number>(name, nickname, description, access, ParamGuids.Number, defaultValue);
+            public int AddIntegerParameter(string name, string nickname, string description, GH_ParamAccess access, int defaultValue) => add<GH_Integer>(name, nickname, description, access, ParamGuids.Integer, defaultValue);
+            public int AddBooleanParameter(string name, string nickname, string description, GH_ParamAccess access, bool defaultValue) => add<GH_Boolean>(name, nickname, description, access, ParamGuids.Boolean, defaultValue);
+            public int AddVectorParameter(string name, string nickname, string description, GH_ParamAccess access, Vector3d defaultValue) => add<GH_Vector>(name, nickname, description, access, ParamGuids.Vector, defaultValue);
+        }
+
+        public class GH_OutputParamManager : GH_ParamManager
+        {
+            internal GH_OutputParamManager(GH_Component owner) : base(owner) { }
+            protected override List<IGH_Param> parameters => m_owner.Params.Output;
+            protected override void register(IGH_Param param) => m_owner.Params.RegisterOutputParam(param);
         }
     }
 

@@ -58,7 +58,7 @@ namespace Grasshopper.Kernel
         /// <summary>Marks an object and everything downstream of it as expired.</summary>
         internal void expire(IGH_DocumentObject obj)
         {
-            if (!m_expired.Add(obj) && obj != null) { }
+            m_expired.Add(obj);
             foreach (var recipient in outputsOf(obj).SelectMany(o => o.Recipients).Select(topLevel).Distinct().ToList())
                 if (!m_expired.Contains(recipient)) expire(recipient);
         }
