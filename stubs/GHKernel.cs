@@ -264,7 +264,8 @@ namespace Grasshopper.Kernel
 
         protected virtual IEnumerable<IGH_Goo> persistentItems() => Enumerable.Empty<IGH_Goo>();
 
-        /// <summary>Collects the data of the sources, or the persistent data, then runs the collection hook.</summary>
+        /// <summary>Collects the data of the sources, or the persistent data, as it is (cast only where the
+        /// type differs), then runs the collection hook.</summary>
         public override void ComputeData()
         {
             m_data.Clear();
@@ -272,7 +273,7 @@ namespace Grasshopper.Kernel
             Phase = GH_SolutionPhase.Collecting;
             var items = m_sources.Count > 0 ? m_sources.SelectMany(s => s.VolatileData.AllData(false)) : persistentItems();
             int index = 0;
-            foreach (var item in items) AddVolatileData(new GH_Path(0), index++, item?.Duplicate());
+            foreach (var item in items) AddVolatileData(new GH_Path(0), index++, item);
             OnVolatileDataCollected();
             Phase = GH_SolutionPhase.Collected;
         }

@@ -64,13 +64,13 @@ namespace Tests.Plugin
             Assert.NotEmpty(run(with("TendonProfileComponent", v("Tendon"), v(LINE))));
         }
 
+        /// <summary>
+        /// The material, section and line mesh assignments are checked in the script they give
+        /// (ModelJobTests).
+        /// </summary>
         [Fact]
         public void AssignmentComponents()
         {
-            Assert.NotEmpty(run(fed("AssignMaterialComponent", "IsotropicMaterialComponent", new[] { v("C30"), v(30000.0), v(0.2), v(2.4) }, null, v("Static"))));
-            Assert.NotEmpty(run(fed("AssignSectionComponent", "ArbitrarySectionComponent", new[] { v("Box"), rectangle(1, 2).ToArray() }, null, v("Static"), v(0.1))));
-            Assert.NotEmpty(run(fed("AssignSurfaceSectionComponent", "SurfaceSectionComponent", new[] { v("Slab"), v(0.3) }, null, v("Static"))));
-            Assert.NotEmpty(run(fed("AssignLineMeshComponent", "LineMeshComponent", new[] { v("Mesh"), v(6) }, null, v(30.0))));
             Assert.NotEmpty(run(fed("AssignLoadLineComponent", "LoadComponent", new[] { v("L1"), v(new Vector3d(0, 0, -1)) }, v(LINE), null, v("Dead"))));
             Assert.NotEmpty(run(fed("AssignLoadAreaComponent", "LoadComponent", new[] { v("L1"), v(new Vector3d(0, 0, -1)) }, v(PLATE), null, v("Dead"))));
             Assert.NotEmpty(run(fed("AssignSupportLineComponent", "SupportComponent", new[] { v("S") }, v(LINE), null, v("Static"))));

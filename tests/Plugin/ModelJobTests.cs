@@ -104,6 +104,49 @@ namespace Tests.Plugin
         }
 
         [Fact]
+        public void AssignedMaterialSectionAndMeshKeepTheirAnalysisOffsetAndBetaAngle()
+        {
+            var model = buildModel();
+            var wind = place("AnalysisComponent");
+            set(wind, 0, "Wind");
+            set(wind, 1, "Wind load");
+            wire(wind, 0, model, 1);
+
+            // Each assign component takes its attribute from the example's component of that kind.
+            IGH_Component assign(string component, string source, params object[][] values)
+            {
+                var assigner = place(component);
+                wire(document.Objects.OfType<IGH_Component>().First(c => c.GetType().Name == source), 0, assigner, 0);
+                for (int i = 0; i < values.Length; i++) set(assigner, i + 1, values[i]);
+                return assigner;
+            }
+            var column = place("LineMemberComponent");
+            set(column, 0, new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 0, 4)));
+            wire(assign("AssignMaterialComponent", "IsotropicMaterialComponent", new object[] { "Wind" }), 0, column, 1);
+            wire(assign("AssignSectionComponent", "ParametricSectionComponent", new object[] { "Wind" }, new object[] { 0.1 }), 0, column, 2);
+            wire(assign("AssignLineMeshComponent", "LineMeshComponent", new object[] { 90.0 }), 0, column, 3);
+            wire(column, 0, model, 0);
+            var wall = place("SurfaceMemberComponent");
+            set(wall, 0, Brep.CreateFromCornerPoints(new Point3d(0, 8, 0), new Point3d(10, 8, 0), new Point3d(10, 8, 3), new Point3d(0, 8, 3), 0.001));
+            wire(assign("AssignSurfaceSectionComponent", "SurfaceSectionComponent", new object[] { "Wind" }), 0, wall, 2);
+            wire(wall, 0, model, 0);
+            document.NewSolution(true);
+
+            Assert.Empty(errors(model));
+            var modelGoo = (ModelGoo)output(model).Single();
+            var script = new LANRITORWriter(LANRITORWriterSettings.getDefaultOnlyLvbSettings(null)).getLANRITORForModel(modelGoo.Value.lanritorModelData);
+            var lines = script.Replace("\r", "").Split('\n');
+            // The line "above" lines before an attribute is assigned to a member.
+            string before(string assignment, int above) => lines[Array.FindIndex(lines, l => l.StartsWith("call " + assignment)) - above];
+
+            Assert.Equal("call assignment.setAnalysis(\"Wind\")", before("attrMat0.assignTo(line3,", 2));
+            Assert.Equal("call assignment.setAnalysis(\"Wind\")", before("attrLGeo1.assignTo(line3,", 2));
+            Assert.Equal("call assignment.setAnalysis(\"Wind\")", before("attrSGeo0.assignTo(surface2,", 2));
+            Assert.Contains("call attrLGeo1.setValue(\"ez0\", \"0.1\", 0)", lines);
+            Assert.Equal("call assignment.setBetaAngle(90)", before("attrLMesh0.assignTo(line3,", 3));
+        }
+
+        [Fact]
         public void LineMemberComponentMakesOneMemberPerCurveSegment()
         {
             newDocument();
