@@ -66,5 +66,23 @@ namespace Tests.Export
             Assert.Equal(script, File.ReadAllText(path));
             File.Delete(path);
         }
+
+        [Fact]
+        public void TendonProfileIsBuiltFromALineOfItsCurve()
+        {
+            var model = buildModel();
+            model.addToModel(new LANRITORTendonProfile("T1", new LANRITORLine(p(0, 3, 3.9), p(8, 3, 3.9))));
+            model.addToModel(new LANRITORTendonProfile("T2", new LANRITORArc(p(10, 0, 2), p(0, 0, 2), p(5, 0, 2), 5, new Vector3d(0, 1, 0))));
+            var lines = new LANRITORWriter(LANRITORWriterSettings.getDefaultOnlyLvbSettings(null)).getLANRITORForModel(model)
+                .Split(new[] { "\r\n", "\n" }, StringSplitOptions.None).ToList();
+
+            // Each profile creates its tendon line from its own coordinates just before reading its ID.
+            var reads = Enumerable.Range(0, lines.Count).Where(i => lines[i] == "tendonLineid = tendonLine.getID()").ToList();
+            Assert.Equal(2, reads.Count);
+            Assert.Equal(new[] { "call geometryData.setCreateMethod(\"straight\")", "call geometryData.addCoords(0, 3, 3.9)", "call geometryData.addCoords(8, 3, 3.9)",
+                "set tendonLine = database.createLine(geometryData).getObjects(\"line\")(0)" }, lines.GetRange(reads[0] - 4, 4));
+            Assert.Equal(new[] { "call geometryData.setCreateMethod(\"arc\")", "call geometryData.addCoords(10, 0, 2)", "call geometryData.addCoords(5, 0, -3)",
+                "call geometryData.addCoords(0, 0, 2)", "set tendonLine = database.createLine(geometryData).getObjects(\"line\")(0)" }, lines.GetRange(reads[1] - 5, 5));
+        }
     }
 }

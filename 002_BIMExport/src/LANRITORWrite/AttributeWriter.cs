@@ -257,6 +257,9 @@ namespace BIMExport.LANRITORWrite
                 m_sb.AppendLine($"call {varNameOfTendonProfileAttr}.getDefn().setFilletType(0, true)");
                 m_sb.AppendLine($"call {varNameOfTendonProfileAttr}.setLocal(false)");
 
+                // The tendon line lies in the global system (the profile is not local), as the
+                // members' lines do.
+                m_sb.AppendLine(CommonWriterMethods.getLANRITORToCreateCurve(tendonProfile.curve.getTranslated(), varNameOfLine));
                 var varOfTendonPosId = varNameOfLine + "id";
                 // The line's ID is read into a script variable so it can be passed as a string to
                 // updateFromTendonLine.

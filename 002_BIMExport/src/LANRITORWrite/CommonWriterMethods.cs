@@ -47,13 +47,21 @@ namespace BIMExport.LANRITORWrite
         }
 
         /// <summary>
-        /// Creates the feature's line and binds it to the feature's variable: a straight line from
-        /// its end points, an arc through its start, middle and end points, a circle through three
-        /// of its points, and any other curve from its NURBS data.
+        /// Creates the feature's line and binds it to the feature's variable.
         /// </summary>
         public static string getLANRITORToCreateCurve(LANRITORLineFeature lineFeature, bool translateInGlobalSystem)
         {
             LANRITORCurve curve = translateInGlobalSystem ? lineFeature.curve.getTranslated() : lineFeature.curve;
+            return getLANRITORToCreateCurve(curve, LANRITORVariableNames.lineName(lineFeature));
+        }
+
+        /// <summary>
+        /// Creates a line of the curve and binds it to the variable: a straight line from its end
+        /// points, an arc through its start, middle and end points, a circle through three of its
+        /// points, and any other curve from its NURBS data.
+        /// </summary>
+        public static string getLANRITORToCreateCurve(LANRITORCurve curve, string variableName)
+        {
             var sb = new StringBuilder();
             if (curve is LANRITORLine)
             {
@@ -75,7 +83,7 @@ namespace BIMExport.LANRITORWrite
             {
                 throw new InvalidOperationException("Curve type not supported by the LANRITOR writer.");
             }
-            sb.Append(String.Format("set {0} = database.createLine(geometryData).getObjects(\"line\")(0)", LANRITORVariableNames.lineName(lineFeature)));
+            sb.Append(String.Format("set {0} = database.createLine(geometryData).getObjects(\"line\")(0)", variableName));
             return sb.ToString();
         }
 
