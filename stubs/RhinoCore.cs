@@ -188,7 +188,12 @@ namespace Rhino.Geometry
         public Plane Plane { get; set; }
         public double Radius { get; set; }
         public Point3d Center => Plane.Origin;
-        public Point3d PointAt(double t) => Plane.Origin + Plane.XAxis * (Radius * Math.Cos(t)) + Plane.YAxis * (Radius * Math.Sin(t));
+        /// <summary>A whole number of turns lands exactly where it started.</summary>
+        public Point3d PointAt(double t)
+        {
+            t %= 2 * Math.PI;
+            return Plane.Origin + Plane.XAxis * (Radius * Math.Cos(t)) + Plane.YAxis * (Radius * Math.Sin(t));
+        }
     }
 
     public struct Arc

@@ -1,5 +1,9 @@
+using System;
 using System.Linq;
+using BIMExport.LANRITORWrite;
 using Grasshopper.Kernel;
+using Grasshopper.Kernel.Types;
+using pelrora.Goos;
 using Rhino.Geometry;
 using Xunit;
 using static Tests.Plugin.Host;
@@ -62,6 +66,29 @@ namespace Tests.Plugin
             Assert.NotEmpty(run(with("CustomAttributeComponent", v("set attr = database.createLoadingBody(\"Body\")"), v("call attr.assignTo(%MEMBER%, assignment)"))));
             Assert.Contains("Fixed", run(with("ReferAttributeComponent", v("Fixed"), v("support"))));
             Assert.NotEmpty(run(with("TendonProfileComponent", v("Tendon"), v(LINE))));
+        }
+
+        [Fact]
+        public void ArbitrarySectionOfCirclesGivesItsCircleAndArea()
+        {
+            var model = ModelJobTests.buildModel();
+            var bar = place("ArbitrarySectionComponent");
+            set(bar, 0, "Round bar");
+            set(bar, 1, new ArcCurve(new Circle(Plane.WorldXY, 0.05)));
+            var tube = place("ArbitrarySectionComponent");
+            set(tube, 0, "Tube");
+            set(tube, 1, new ArcCurve(new Circle(Plane.WorldXY, 0.05)), new ArcCurve(new Circle(Plane.WorldXY, 0.04)));
+            var rod = place("LineMemberComponent");
+            set(rod, 0, new LineCurve(new Point3d(0, 0, 0), new Point3d(0, 0, 3)));
+            wire(bar, 0, rod, 2);
+            wire(rod, 0, model, 0);
+            document.NewSolution(true);
+
+            Assert.Empty(errors(bar));
+            Assert.Equal(Math.PI * 0.05 * 0.05, ((GH_Number)output(bar, 1).Single()).Value, 5);
+            Assert.Equal(Math.PI * (0.05 * 0.05 - 0.04 * 0.04), ((GH_Number)output(tube, 1).Single()).Value, 5);
+            var script = new LANRITORWriter(LANRITORWriterSettings.getDefaultOnlyLvbSettings(null)).getLANRITORForModel(((ModelGoo)output(model).Single()).Value.lanritorModelData);
+            Assert.Contains("call geometryData.setCreateMethod(\"circle\")\ncall geometryData.addCoords(0.05, 0, 0)", script.Replace("\r", ""));
         }
 
         /// <summary>

@@ -447,8 +447,8 @@ namespace pelrora.Converter
             if (curve is LANRITORLine line)
                 return new LineCurve(lanritorPtToRhinoPt(line.startPoint, convertUnits), lanritorPtToRhinoPt(line.endPoint, convertUnits));
             
-            //Case arc
-            if (curve is LANRITORArc arc)
+            //Case arc (a circle is an arc too, and is rebuilt as a circle below)
+            if (curve is LANRITORArc arc && !(curve is LANRITORCircle))
             {
                 // The arc is rebuilt through its start, middle and end points, which fixes both
                 // its side and its direction.
