@@ -57,6 +57,7 @@ namespace Tests.Export
             var panel = new ExportSettingsExtensionPanel();
             var handler = new SettingsHandler(panel) { lastUsed = new LastUsedProjectExportSettings { mode = ExportSettings.ExportMode.OnlyLvb, exportPath = "/tmp/out", exportFileName = "Bridge", unitSet = "N,mm,t,s,C" } };
             bool panelShown = false;
+            string[] chosenModes = null;
             var timer = new Timer { Interval = 20 };
             timer.Tick += (s, e) =>
             {
@@ -64,6 +65,7 @@ namespace Tests.Export
                 if (dialog == null) return;
                 timer.Stop();
                 panelShown = allControls(dialog).Contains(panel);
+                chosenModes = allControls(dialog).OfType<RadioButton>().Where(r => r.Checked).Select(r => r.Text).ToArray();
                 dialog.DialogResult = DialogResult.OK;
             };
             timer.Start();
@@ -71,6 +73,7 @@ namespace Tests.Export
             var settings = handler.getExportSettings("/models/bridge.3dm", "bridge");
 
             Assert.True(panelShown);
+            Assert.Equal(new[] { "Script only" }, chosenModes);
             Assert.Equal(ExportSettings.ExportMode.OnlyLvb, settings.mode);
             Assert.Equal(Path.Combine("/tmp/out", "Bridge.mdl"), settings.fullFilePath);
             Assert.Equal("N,mm,t,s,C", settings.unitSet);
@@ -85,10 +88,14 @@ namespace Tests.Export
             ExportMessageLogger.addExportMessage(CommonExportMessagePresets.rigidLinksDoNotHaveUniquePrimaryPoints);
 
             var dialog = new ExportMessagesDialog(new Selection(), new Texts(), new ExportSettings(ExportSettings.ExportMode.OnlyLvb, "/tmp/Bridge.mdl", "N,m,kg,s,C"));
-            var tabs = allControls(dialog).OfType<TabPage>().ToDictionary(t => t.Text, t => t.Controls.OfType<ListBox>().Single().Items.Cast<ExportMessage>().Select(m => m.message).ToList());
+            var tabs = allControls(dialog).OfType<TabPage>().ToDictionary(t => t.Text, t =>
+            {
+                var list = t.Controls.OfType<ListBox>().Single();
+                return list.Items.Cast<object>().Select(list.GetItemText).ToList();
+            });
 
-            Assert.Equal(new[] { "Support S1 is free" }, tabs["Supports"]);
-            Assert.Equal(new[] { BIMExport.Resources.CommonExportMessages.RigidLinksDoNotHaveUniquePrimaryPoints }, tabs["Analytical links"]);
+            Assert.Equal(new[] { "Warning: Support S1 is free" }, tabs["Supports"]);
+            Assert.Equal(new[] { "Warning: " + BIMExport.Resources.CommonExportMessages.RigidLinksDoNotHaveUniquePrimaryPoints }, tabs["Analytical links"]);
             Assert.False(dialog.continueClicked);
         }
 

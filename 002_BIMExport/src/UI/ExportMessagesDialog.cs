@@ -24,7 +24,7 @@ namespace BIMExport.UI
 
             foreach (MessageCategory category in ExportMessageLogger.getCategories())
             {
-                var messages = new ListBox { Dock = DockStyle.Fill, SelectionMode = SelectionMode.MultiExtended, HorizontalScrollbar = true };
+                var messages = new ListBox { Dock = DockStyle.Fill, SelectionMode = SelectionMode.MultiExtended, HorizontalScrollbar = true, FormattingEnabled = true };
                 messages.Format += (s, e) => e.Value = ((ExportMessage)e.ListItem).severity + ": " + ((ExportMessage)e.ListItem).message;
                 messages.Items.AddRange(ExportMessageLogger.getCategoryMessages(category).ToArray());
                 messages.SelectedIndexChanged += (s, e) => selectElementsOf(messages.SelectedItems.Cast<ExportMessage>());

@@ -12,7 +12,7 @@ namespace BIMExport.UI
     /// </summary>
     public class ExportSettingsDialog : Form
     {
-        private readonly RadioButton m_newModel = new RadioButton { Text = "New model", AutoSize = true, Checked = true };
+        private readonly RadioButton m_newModel = new RadioButton { Text = "New model", AutoSize = true };
         private readonly RadioButton m_onlyLvb = new RadioButton { Text = "Script only", AutoSize = true };
         private readonly TextBox m_folder = new TextBox { Width = 300 };
         private readonly TextBox m_fileName = new TextBox { Width = 300 };
@@ -30,6 +30,7 @@ namespace BIMExport.UI
 
             m_unitSet.Items.AddRange(LANRITORUnitSet.supportedUnitSets);
             m_onlyLvb.Checked = lastUsedSettings?.mode == ExportSettings.ExportMode.OnlyLvb;
+            m_newModel.Checked = !m_onlyLvb.Checked;
             m_folder.Text = string.IsNullOrEmpty(lastUsedSettings?.exportPath) ? Path.GetDirectoryName(modelPath ?? "") : lastUsedSettings.exportPath;
             m_fileName.Text = string.IsNullOrEmpty(lastUsedSettings?.exportFileName) ? modelName : lastUsedSettings.exportFileName;
             m_unitSet.SelectedItem = lastUsedSettings?.unitSet ?? LANRITORUnitSet.getDefaultMetric().ToString();
