@@ -92,8 +92,8 @@ namespace Tests.Plugin
         }
 
         /// <summary>
-        /// The material, section and line mesh assignments are checked in the script they give
-        /// (ModelJobTests).
+        /// The material, section, surface section and line mesh assignments are checked in the
+        /// script they give (ModelJobTests).
         /// </summary>
         [Fact]
         public void AssignmentComponents()
