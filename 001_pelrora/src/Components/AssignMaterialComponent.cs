@@ -40,6 +40,7 @@ namespace pelrora.Components
                 "Mat", materialDescription, GH_ParamAccess.item);
             pManager.AddTextParameter("Analysis", "An",
               "Analysis to assign the material to. If left empty, the material will be assigned to the base analysis in the model.", GH_ParamAccess.item);
+            pManager[1].Optional = true;
         }
 
         protected override void RegisterOutputParams(GH_OutputParamManager pManager)
