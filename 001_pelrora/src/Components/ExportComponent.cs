@@ -158,9 +158,10 @@ namespace pelrora.Components {
 					string actualFilename = filename;
 					if (string.IsNullOrEmpty(filename)) {
 						// browseForFilename stores only the file name without its directory, so
-						// File.Exists resolves it against the current working directory.
-						if (!string.IsNullOrEmpty(m_lastExportFilename) && File.Exists(m_lastExportFilename)) {
-							actualFilename = m_lastExportFilename;
+						// it is combined with the last browsed directory before checking.
+						string lastExportPath = string.IsNullOrEmpty(m_lastBrowsedDirectory) || string.IsNullOrEmpty(m_lastExportFilename) ? m_lastExportFilename : Path.Combine(m_lastBrowsedDirectory, m_lastExportFilename);
+						if (!string.IsNullOrEmpty(lastExportPath) && File.Exists(lastExportPath)) {
+							actualFilename = lastExportPath;
 						}
 						else if(browseForFilename(out actualFilename) != DialogResult.OK)
 							return;
@@ -186,6 +187,7 @@ namespace pelrora.Components {
 				}
 			}
 			finally {
+				OperationProgressWindow.CancelClicked -= progressWindowCancelled;
 				OperationProgressWindow.close();
 			}
 		}
