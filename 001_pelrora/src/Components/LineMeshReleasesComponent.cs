@@ -63,10 +63,10 @@ namespace pelrora.Components
             bool[] startReleasesValue = releaseValues.Item1;
             bool[] endReleasesValue = releaseValues.Item2;
 
-            // A checked box maps to Fixed and an unchecked one to Free, so the output follows the
-            // checkbox state directly.
-            EndConditionType[] startReleases = startReleasesValue.Select(r => r ? EndConditionType.Fixed : EndConditionType.Free).ToArray();
-            EndConditionType[] endReleases = endReleasesValue.Select(r => r ? EndConditionType.Fixed : EndConditionType.Free).ToArray();
+            // A checked box maps to Free (released) and an unchecked one to Fixed, so a checked
+            // box sets a release.
+            EndConditionType[] startReleases = startReleasesValue.Select(r => r ? EndConditionType.Free : EndConditionType.Fixed).ToArray();
+            EndConditionType[] endReleases = endReleasesValue.Select(r => r ? EndConditionType.Free : EndConditionType.Fixed).ToArray();
 
             // The six zero values go with the six freedoms, in order ux, uy, uz, thx, thy, thz.
             LANRITORLineMeshEndConditions start = new LANRITORLineMeshEndConditions(startReleases, new double[6]);
