@@ -619,8 +619,8 @@ namespace pelrora.Converter
             return validLanritorAreaSupportAssignments;
         }
         /// <summary>
-        /// The assignment object itself is returned. One brep entry is therefore consumed whole by
-        /// the first surface member that matches any of its faces.
+        /// The assignment object itself is returned. Only the matched faces are taken from a brep
+        /// entry, and the entry is dropped once none of its faces remain.
         /// </summary>
         private IEnumerable<LANRITORLoadAssignment> getAreaLoadsAssignedToSurfaceMember(LANRITORSurface surface, List<(LANRITORLoadAssignmentMember, List<LANRITORSurface>)> areaLoadAssignments)
         {
@@ -631,14 +631,15 @@ namespace pelrora.Converter
                 if (lanritorLoadAssignment.Item2.Any(s => s.coincidesWith(surface)))
                 {
                     validLanritorAreaLoadAssignments.Add(loadAssignment);
+                    lanritorLoadAssignment.Item2.RemoveAll(s => s.coincidesWith(surface));
                 }
             }
 
             foreach (var validLoadAssignment in validLanritorAreaLoadAssignments)
             {
-                // Removing by Equals on the assignment drops the first entry holding that
-                // assignment. Its other faces are not kept for later surfaces.
-                areaLoadAssignments.Remove(areaLoadAssignments.FirstOrDefault(a => a.Item1.Equals(validLoadAssignment)));
+                // The entry holding that assignment is dropped only when no faces remain. Its
+                // other faces are kept for later surfaces.
+                areaLoadAssignments.Remove(areaLoadAssignments.FirstOrDefault(a => a.Item1.Equals(validLoadAssignment) && a.Item2.Count == 0));
             }
             return validLanritorAreaLoadAssignments;
         }
