@@ -13,6 +13,7 @@ namespace Rhino.Geometry
         public abstract int Degree { get; }
         public abstract Point3d PointAt(double t);
         public abstract Curve DuplicateCurve();
+        public GeometryBase Duplicate() => DuplicateCurve();
         public abstract bool Reverse();
         public abstract NurbsCurve ToNurbsCurve();
 

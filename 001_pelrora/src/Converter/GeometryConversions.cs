@@ -49,18 +49,18 @@ namespace pelrora.Converter
             }
 
             //Check for curve type through degree
-            if (curve.Degree == 1 && !forceSpline)
+            if (curve.Degree == 1 && curve.IsLinear() && !forceSpline)
                 return rhinoLineToLANRITORLine(curve);
 
             //Splines
             if (curve is NurbsCurve nurb)
             {
                 var converted1 = rhinoSplineToLANRITORSpline(nurb, convertUnits);
-                // Reverse changes this instance in place, so converted2 describes the opposite
-                // direction. When the input was already a NurbsCurve, the caller's curve is left
-                // reversed.
-                nurb.Reverse();
-                var converted2 = rhinoSplineToLANRITORSpline(nurb, convertUnits);
+                // Reverse changes a copy in place, so converted2 describes the opposite
+                // direction. The caller's curve keeps its direction.
+                NurbsCurve reversed = (NurbsCurve)nurb.Duplicate();
+                reversed.Reverse();
+                var converted2 = rhinoSplineToLANRITORSpline(reversed, convertUnits);
 
                 //Ensures exclusivity
                 converted1.setReverseCurve(converted2);
@@ -71,7 +71,7 @@ namespace pelrora.Converter
             if (curve.IsArc())
             {
                 if (!curve.TryGetArc(out Arc arc))
-                    rhinoCurveToLANRITORCurve(curve, true, true);
+                    return rhinoCurveToLANRITORCurve(curve, convertUnits, true);
 
                 ArcCurve rhinoCurve = new ArcCurve(arc);
 
@@ -238,7 +238,7 @@ namespace pelrora.Converter
                         BrepTrim trim = outerLoopTrimList[i];
                         // Trim curves live in the surface's parameter space and are always sent as
                         // splines, regardless of their type.
-                        LANRITORCurve trimCurve = rhinoCurveToLANRITORCurve(trim.TrimCurve, true, true);
+                        LANRITORCurve trimCurve = rhinoCurveToLANRITORCurve(trim.TrimCurve, false, true);
                         // Only non-null entries get a trim, so pole trims are left out of the
                         // converted outer loop. The edge curve index ties the trim to its 3D edge.
                         outerLoopConvertedTrims.Add(new LANRITORNurbsSurfaceTrim(outerLoopcurves[i], trimCurve, trim.Edge.EdgeCurveIndex));
@@ -260,7 +260,7 @@ namespace pelrora.Converter
                     for (int k = 0; k < loop.Count; k++)
                     {
                         var brepTrim = loop[k];
-                        LANRITORCurve trimCurve = rhinoCurveToLANRITORCurve(brepTrim.TrimCurve, true, true);
+                        LANRITORCurve trimCurve = rhinoCurveToLANRITORCurve(brepTrim.TrimCurve, false, true);
                         // j and k line up with innerLoopscurves because both were built from
                         // innerLoopsTrims in the same order.
                         innerCurvesTrim.Add(new LANRITORNurbsSurfaceTrim(innerLoopscurves[j][k], trimCurve, brepTrim.Edge.EdgeCurveIndex));
