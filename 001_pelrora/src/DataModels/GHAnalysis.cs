@@ -37,6 +37,7 @@ namespace pelrora.DataModels
             // The factors are copied into a new dictionary; null stays null.
             this.m_gravityLoadcaseFactors = other.gravityLoadcaseFactors?
                 .ToDictionary(g => g.Key, g => g.Value);
+            this.m_gravityOnEntireAnalysis = other.m_gravityOnEntireAnalysis;
         }
 
 
