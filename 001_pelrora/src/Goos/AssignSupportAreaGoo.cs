@@ -112,12 +112,12 @@ namespace pelrora.Goos
         }
 
         /// <summary>
-        /// The test asks whether Q can hold this goo type, yet the value written to target is the
+        /// The test asks whether Q can hold the support type, and the value written to target is the
         /// wrapped support, cast through object.
         /// </summary>
         public override bool CastTo<Q>(ref Q target)
         {
-            if (typeof(Q).IsAssignableFrom(typeof(AssignSupportAreaGoo)))
+            if (typeof(Q).IsAssignableFrom(typeof(LANRITORSupport)))
             {
                 if (this.Value == null)
                 {
