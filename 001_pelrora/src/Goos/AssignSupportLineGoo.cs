@@ -119,9 +119,14 @@ namespace pelrora.Goos
 
         public override bool CastTo<Q>(ref Q target)
         {
-            // The test asks whether Q can hold this goo type, yet the value written to target is
-            // the wrapped support, cast through object.
+            // When Q can hold this goo type the goo itself is written to target; when Q can hold
+            // the support type the wrapped support is written, cast through object.
             if (typeof(Q).IsAssignableFrom(typeof(AssignSupportLineGoo)))
+            {
+                target = (Q)(object)this;
+                return true;
+            }
+            if (typeof(Q).IsAssignableFrom(typeof(LANRITORSupport)))
             {
                 if (this.Value == null)
                 {
