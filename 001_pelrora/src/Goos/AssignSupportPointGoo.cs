@@ -108,8 +108,8 @@ namespace pelrora.Goos
 
         public override bool CastTo<Q>(ref Q target)
         {
-            // The test asks whether Q can hold this goo type, yet the value written to target is
-            // the wrapped support, cast through object.
+            // The test asks whether Q can hold this goo type, and the value written to target is
+            // this goo itself, cast through object.
             if (typeof(Q).IsAssignableFrom(typeof(AssignSupportPointGoo)))
             {
                 if (this.Value == null)
@@ -118,7 +118,7 @@ namespace pelrora.Goos
                 }
                 else
                 {
-                    target = (Q)(object)this.Value;
+                    target = (Q)(object)this;
                 }
 
                 return true;
