@@ -192,7 +192,7 @@ namespace pelrora.Goos
                 }
                 else
                 {
-                    target = (Q)(object)this.Value; // Valoare Value apelata la AssignLoadAreaGoo						
+                    target = (Q)(object)this; // Instanta AssignLoadAreaGoo
                 }
                 return true;
             }
@@ -283,7 +283,7 @@ namespace pelrora.Goos
                 }
                 else
                 {
-                    target = (Q)(object)this.Value;
+                    target = (Q)(object)this;
                 }
                 return true;
             }
@@ -372,7 +372,7 @@ namespace pelrora.Goos
                 }
                 else
                 {
-                    target = (Q)(object)this.Value;
+                    target = (Q)(object)this;
                 }
                 return true;
             }
