@@ -91,10 +91,10 @@ namespace pelrora.Goos
         public override IGH_Goo Duplicate()
         {
             // A new member is built from the same curve, material, section, mesh, attribute and
-            // group references. Only the Rhino curve is duplicated, so m_rhinoCurve must not be
-            // null here.
+            // group references. Only the Rhino curve is duplicated, and a null m_rhinoCurve stays
+            // null.
             return new LineMemberGoo(new GHLineMember(this.Value.curve, this.Value.materials, this.Value.sections, this.Value.mesh, this.Value.customAttributes, this.Value.groupNames), 
-                this.m_rhinoCurve.DuplicateCurve(), this.m_componentId, this.m_lastModified);
+                this.m_rhinoCurve?.DuplicateCurve(), this.m_componentId, this.m_lastModified);
         }
 
         public override string ToString()
