@@ -58,13 +58,13 @@ namespace pelrora.Goos
 
         public override IGH_Goo Duplicate()
         {
-            // Only the material is passed on, so the copy always has a null analysis.
-            return new MaterialGoo(this.Value.getDeepCopy<LANRITORMaterial>());
+            // The material is deep-copied and the analysis name is passed on.
+            return new MaterialGoo(this.Value == null ? null : this.Value.getDeepCopy<LANRITORMaterial>(), this.m_analysis);
         }
 
         public override string ToString()
         {
-            return this.Value.ToString();
+            return this.Value == null ? "Null Material" : this.Value.ToString();
         }
 
         public override bool CastTo<Q>(ref Q target)
