@@ -348,7 +348,15 @@ namespace pelrora.Goos
                 // face by half the thickness on both sides. The solid ends up with the full
                 // thickness, centred on the eccentric plane.
                 Brep offset = Brep.CreateFromOffsetFace(rhinoFace, -surfGeomAttribute.eccentricity, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, false, false);
+                if (offset == null || offset.Faces.Count == 0)
+                {
+                    return null;
+                }
                 Brep fatOffset = Brep.CreateFromOffsetFace(offset.Faces.First(), surfGeomAttribute.thickness / 2, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, true, true);
+                if (fatOffset == null)
+                {
+                    return null;
+                }
                 // A brep that fails validation yields null. The caller reports this as a remark
                 // and does not cache it, so it is tried again on the next draw.
                 return fatOffset.isValid(out _) ? fatOffset : null;
@@ -605,13 +613,13 @@ namespace pelrora.Goos
             }
             double dim = scale * 0.4;
 
-            Curve curve1 = face.IsoCurve(0, face.Domain(0).Min);
-            Curve curve2 = face.IsoCurve(0, face.Domain(0).Max);
+            Curve curve1 = face.IsoCurve(0, face.Domain(1).Min);
+            Curve curve2 = face.IsoCurve(0, face.Domain(1).Max);
             // Each surface direction is measured as the mean length of its two boundary
             // iso-curves. This is a rough span for deciding how many points to place.
             double dim1 = (curve1.GetLength() + curve2.GetLength()) / 2;
-            Curve curve3 = face.IsoCurve(1, face.Domain(1).Min);
-            Curve curve4 = face.IsoCurve(1, face.Domain(1).Max);
+            Curve curve3 = face.IsoCurve(1, face.Domain(0).Min);
+            Curve curve4 = face.IsoCurve(1, face.Domain(0).Max);
             double dim2 = (curve3.GetLength() + curve4.GetLength()) / 2;
             int numberOfDivDim1 = getIntervalSegmentCount(dim1, dim);
             int numberOfDivDim2 = getIntervalSegmentCount(dim2, dim);
