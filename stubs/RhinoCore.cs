@@ -109,6 +109,7 @@ namespace Rhino.Geometry
             return true;
         }
         public bool Reverse() { this = -this; return true; }
+        public bool PerpendicularTo(Vector3d other) { this = other.perpendicular(); return !IsZero; }
         public void Transform(Transform xform) { this = xform * this; }
         public static Vector3d CrossProduct(Vector3d a, Vector3d b) => new Vector3d(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
         public static double VectorAngle(Vector3d a, Vector3d b) => Math.Acos(Math.Max(-1, Math.Min(1, a * b / (a.Length * b.Length))));

@@ -50,7 +50,7 @@ namespace pelrora.Goos.Preview
             var worldSize = screenToWorldSize(point, PROP_SPRING_RADIUS);
             var pt2 = point;
             // The spiral needs a second point off its axis. Exact unit X or Y axes use +Z and Z
-            // uses +X. Any other direction leaves pt2 on the axis point itself.
+            // uses +X. Any other direction uses a vector perpendicular to it.
             if (direction.X == 1)
             {
                 pt2 = point + new Vector3d(0, 0, 1) * worldSize;
@@ -62,6 +62,13 @@ namespace pelrora.Goos.Preview
             else if (direction.Z == 1)
             {
                 pt2 = point + new Vector3d(1, 0, 0) * worldSize;
+            }
+            else
+            {
+                var perp = Vector3d.Zero;
+                perp.PerpendicularTo(direction);
+                perp.Unitize();
+                pt2 = point + perp * worldSize;
             }
             // The spiral runs along -direction, so the coils sit behind the support point.
             var spring = NurbsCurve.CreateSpiral(point, -direction, pt2, worldSize, 3.0, worldSize, worldSize);
@@ -96,6 +103,13 @@ namespace pelrora.Goos.Preview
             else if (normal.Z == 1)
             {
                 pt2 = point + new Vector3d(1, 0, 0) * worldSize;
+            }
+            else
+            {
+                var perp = Vector3d.Zero;
+                perp.PerpendicularTo(normal);
+                perp.Unitize();
+                pt2 = point + perp * worldSize;
             }
             // The start radius is 0, so the spiral grows outward from the point, across 1.7 turns,
             // in the plane normal to the vector.
