@@ -48,12 +48,13 @@ namespace pelrora.Goos
         {
             // The copy holds a deep copy of the attribute, so edits to it do not reach the
             // original.
+            if (this.Value == null) return new ReferredAttributeGoo();
             return new ReferredAttributeGoo(this.Value.getDeepCopy<LANRITORReferredAttribute>());
         }
 
         public override string ToString()
         {
-            return this.Value.ToString();
+            return this.Value == null ? "Null" : this.Value.ToString();
         }
 
         public override bool CastTo<Q>(ref Q target)
