@@ -84,9 +84,8 @@ namespace pelrora.Goos
 
         public override IGH_Goo Duplicate()
         {
-            // Only the section is passed on, so the copy has a null analysis and both offsets set
-            // to 0.
-            return new SectionGoo(this.Value.getDeepCopy<LANRITORSection>());
+            // The section is deep copied; the analysis name and both offsets are carried over.
+            return new SectionGoo(this.Value.getDeepCopy<LANRITORSection>(), this.m_analysis, this.m_ez, this.m_ey);
         }
 
         public override string ToString()
