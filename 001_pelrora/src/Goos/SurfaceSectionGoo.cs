@@ -54,8 +54,8 @@ namespace pelrora.Goos
         }
         public override IGH_Goo Duplicate()
         {
-            // Only the section is passed on, so the copy always has a null analysis.
-            return new SurfaceSectionGoo(this.Value.getDeepCopy<LANRITORGeometricSurface>());
+            // The section is deep-copied and the analysis name is carried over.
+            return new SurfaceSectionGoo(this.Value.getDeepCopy<LANRITORGeometricSurface>(), this.m_analysis);
         }
 
         public override string ToString()
