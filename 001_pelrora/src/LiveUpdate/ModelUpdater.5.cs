@@ -171,9 +171,9 @@ namespace pelrora.LiveUpdate
                 }
 
                 // Auto gravity settings
-                if (liveAnalysis != null && analysis.Value.gravityOnEntireAnalysis)
+                if (liveAnalysis != null)
                 {
-                    m_db.setAutoGravity(true, analysis.Value.name);
+                    m_db.setAutoGravity(analysis.Value.gravityOnEntireAnalysis, analysis.Value.name);
                 }
 
 
