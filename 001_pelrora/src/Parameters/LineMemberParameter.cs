@@ -12,7 +12,7 @@ namespace pelrora.Parameters
     /// Represents a Grasshopper parameter that holds a LineMemberGoo 
     /// object.
     /// </summary>
-    public class LineMemberParameter : GH_Param<LineMemberGoo>
+    public class LineMemberParameter : GH_Param<LineMemberGoo>, IGH_PreviewObject
     {
         /// <summary>
         /// Initializes a new instance of the
