@@ -12,7 +12,7 @@ namespace pelrora.Parameters
     /// Represents a Grasshopper parameter that holds a SurfaceMemberGoo 
     /// object.
     /// </summary>
-    public class SurfaceMemberParameter : GH_Param<SurfaceMemberGoo>
+    public class SurfaceMemberParameter : GH_Param<SurfaceMemberGoo>, IGH_PreviewObject
     {
         /// <summary>
         /// Initializes a new instance of the
