@@ -96,11 +96,11 @@ namespace BIMExport.Common
             using (p)
             {
                 // Standard output is read to the end before WaitForExit, so the child cannot block
-                // on a full output pipe while this process waits for it. The text is returned as
-                // printed, including any trailing newline.
+                // on a full output pipe while this process waits for it. The text is returned
+                // without the trailing newline that the selector prints.
                 string installationPath = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
-                return installationPath;
+                return installationPath.Trim();
             }
         }
 
