@@ -162,7 +162,16 @@ namespace BIMExport.Common
                     // Cancel keeps the dialog open.
                     if (result == System.Windows.Forms.DialogResult.Yes)
                     {
-                        updateLanritorModelDataAfterChanges();
+                        try
+                        {
+                            updateLanritorModelDataAfterChanges();
+                        }
+                        catch (Exception)
+                        {
+                            OperationProgressWindow.close();
+                            ModelExportHandler<T>.m_previousCommandFinished = true;
+                            throw;
+                        }
                         return;
                     }
                     else if (result == System.Windows.Forms.DialogResult.Cancel)
