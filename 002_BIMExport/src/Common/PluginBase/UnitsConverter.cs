@@ -191,7 +191,7 @@ namespace BIMExport.Common.PluginBase
         {
             if (m_temperatureRatios.ContainsKey(unitSet.temperatureUnits))
             {
-                return inverseTemperature * m_temperatureRatios[unitSet.temperatureUnits];
+                return inverseTemperature / m_temperatureRatios[unitSet.temperatureUnits];
             }
             else
             {
