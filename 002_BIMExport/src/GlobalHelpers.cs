@@ -70,9 +70,9 @@ namespace BIMExport {
         xDir.normalise();
         for(int i = 0; i < size; i++) {
           Vector3d vec = referenceVectors[i].crossProduct(xDir);
-          // The length after normalising is used as the sort key, so these lengths only set the
+          // The length of the cross product is used as the sort key, so these lengths only set the
           // order of the axes.
-          lengths[i] = (vec.normalise()).magnitude;
+          lengths[i] = vec.magnitude;
           order[i] = i;
         }
         for(int k = 0; k < size; k++) {
