@@ -273,9 +273,9 @@ namespace BIMExport.LANRITORGeometry
                 throw new InvalidOperationException("Point must lie on the arc.");
             }
 
-            // radial × normal gives the tangent direction; its length equals the radius, since the
+            // normal × radial gives the tangent direction; its length equals the radius, since the
             // vector is not normalised.
-            return Vector3d.fromPoints(center, p).crossProduct(m_normal);
+            return m_normal.crossProduct(Vector3d.fromPoints(center, p));
         }
 
         private LANRITORPoint getCenterFromStartEndAndRadius(LANRITORPoint startPoint, LANRITORPoint endPoint, double radius, Vector3d normal)
@@ -284,9 +284,9 @@ namespace BIMExport.LANRITORGeometry
 
             LANRITORPoint midpoint = chord.midPoint;
 
-            // When the chord length equals the radius the midpoint is returned; this differs from
-            // the geometric center.
-            if (MathHelpers.isEqual(chord.length, radius)) return midpoint;
+            // When the chord length equals the diameter the midpoint is returned; it is the
+            // geometric center.
+            if (MathHelpers.isEqual(chord.length, 2.0 * radius)) return midpoint;
 
             double h = chord.length / 2.0;
 
