@@ -106,15 +106,14 @@ namespace BIMExport.LANRITORGeometry
 
         public override LANRITORCurve getReversed()
         {
-            // The base returns its stored reverse. That is only an LANRITOREllipse if one was set,
-            // otherwise this yields null.
-            return base.getReversed() as LANRITOREllipse;
+            // The base returns its stored reverse, which need not be an LANRITOREllipse.
+            return base.getReversed();
         }
 
         public override object deepCopy()
         {
-            // The base copy builds a plain LANRITORSpline, so this cast yields null for an ellipse.
-            return base.deepCopy() as LANRITOREllipse;
+            // The base copy builds a plain LANRITORSpline, so the ellipse is rebuilt from its own fields.
+            return create( m_radiusX, m_radiusY, m_center, m_directionX, planeNormal );
         }
     }
 
