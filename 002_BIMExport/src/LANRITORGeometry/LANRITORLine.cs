@@ -16,12 +16,11 @@ namespace BIMExport.LANRITORGeometry
         ///     For the purposes of matching, equality means each Line has the same StartPoint and EndPoint, even if the Lines do
         ///     not occupy the same absolute space in the Model
         /// </summary>
-        public static bool operator ==(LANRITORLine ln1, LANRITORLine ln2) { return ln1.Equals( ln2 ); }
+        public static bool operator ==(LANRITORLine ln1, LANRITORLine ln2) { if (ln1 is null) return ln2 is null; return !( ln2 is null ) && ln1.Equals( ln2 ); }
         /// <summary>
-        /// Both operators call Equals on the left operand, so a null left operand throws
-        /// NullReferenceException.
+        /// Both operators treat two null operands as equal and a single null operand as unequal.
         /// </summary>
-        public static bool operator !=(LANRITORLine ln1, LANRITORLine ln2) { return !ln1.Equals( ln2 ); }
+        public static bool operator !=(LANRITORLine ln1, LANRITORLine ln2) { return !( ln1 == ln2 ); }
 
         /// <summary>
         /// A straight line spans no plane, so it has no normal.
