@@ -38,7 +38,8 @@ namespace BIMExport.LANRITORGeometry
                 lineList.Add(new LANRITORLine(pointList.Last(), pointList.First()));
             }
 
-            return new LANRITORPlanarSurface(LANRITORPlanarCurveLoop.create(lineList));
+            LANRITORPlanarCurveLoop loop = LANRITORPlanarCurveLoop.create(lineList);
+            return loop == null ? null : new LANRITORPlanarSurface(loop);
         }
 
         public static LANRITORPlanarSurface fromCurves(IEnumerable<LANRITORCurve> closedCurves)
@@ -264,7 +265,7 @@ namespace BIMExport.LANRITORGeometry
             LANRITORPlanarSurface face5 = LANRITORPlanarSurface.fromPoints(p3, p4, p8, p5);
             LANRITORPlanarSurface face6 = LANRITORPlanarSurface.fromPoints(p1, p2, p6, p7);
 
-            return new LANRITORVolume(new List<LANRITORSurface>() { face1, face2, face3, face4, face5, face6 });
+            return new LANRITORVolume(new List<LANRITORSurface>() { face1, face2, face3, face4, face5, face6 }.Where(f => f != null).ToList());
         }
 
         /// <summary>
