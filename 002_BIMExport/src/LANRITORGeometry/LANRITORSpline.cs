@@ -80,8 +80,8 @@ namespace BIMExport.LANRITORGeometry
             // evaluate this curve.
             m_normal = LANRITORCurve.tryGetPlaneNormal(new List<LANRITORCurve>() { this });
 
-            // Degree 1 is always treated as a line, even if its control points bend.
-            m_isLine = m_degree == 1 || allPointsAreCollinear();
+            // Treated as a line only when all control points are collinear.
+            m_isLine = allPointsAreCollinear();
         }
 
         public IReadOnlyList<LANRITORNurbsKnot> uKnots => m_uKnots.AsReadOnly();
@@ -180,6 +180,11 @@ namespace BIMExport.LANRITORGeometry
         /// </summary>
         public override int GetHashCode()
         {
+            // Lines compare by their end points only, so they hash by them too, as LANRITORLine
+            // does.
+            if (m_isLine)
+                return 17 + startPoint.GetHashCode() * 31 + endPoint.GetHashCode() * 31;
+
             var hash = 17;
             hash += m_degree * 31;
             for (int k = 0; k < m_knotValues.Count; k++)
@@ -288,8 +293,8 @@ namespace BIMExport.LANRITORGeometry
                 // avoids square roots.
                 var F = barDist.magnitudeSquared;
 
-                var dt = 1e-05;
-                // Forward difference. Near t = 1, t0 + dt exceeds 1 and getPointAt throws.
+                var dt = t0 + 1e-05 > 1 ? -1e-05 : 1e-05;
+                // Forward difference, or backward difference near t = 1 so that t0 + dt stays within [0,1].
                 var divPt = this.getPointAt( t0 + dt );
                 var divDistUnNormed = ( divPt - point ).magnitudeSquared;
 
@@ -322,7 +327,7 @@ namespace BIMExport.LANRITORGeometry
                 // The tolerance is compared with the derivative, not with a distance.
                 if (System.Math.Abs( Fdash ) < tolerance)
                 {
-                    tMinDist = t0;
+                    tMinDist = tPrev;
                     break;
                 }
 
