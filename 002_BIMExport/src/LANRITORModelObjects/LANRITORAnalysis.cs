@@ -70,7 +70,7 @@ namespace BIMExport.LANRITORModelObjects
         internal void addLoadcase(LANRITORLoadcase loadcase)
         {
             // analysis cant have two loads with the same name
-            if (!loadcases.Any(lc => lc.name.Equals(loadcase.name)))
+            if (!loadcases.Any(lc => string.Equals(lc.name, loadcase.name, System.StringComparison.InvariantCultureIgnoreCase)))
             {
                 m_loadcases.Add(loadcase);
             }
