@@ -236,7 +236,12 @@ namespace BIMExport.LANRITORModelObjects
             // counts.
             bool anglesContain(double startAngle, double endAngle, double testAngle)
             {
-                return MathHelpers.isGreaterEqual(testAngle, startAngle, 1e-06) &&
+                if (startAngle <= endAngle)
+                {
+                    return MathHelpers.isGreaterEqual(testAngle, startAngle, 1e-06) &&
+                        MathHelpers.isLessEqual(testAngle, endAngle, 1e-06);
+                }
+                return MathHelpers.isGreaterEqual(testAngle, startAngle, 1e-06) ||
                     MathHelpers.isLessEqual(testAngle, endAngle, 1e-06);
             }
 
@@ -294,8 +299,7 @@ namespace BIMExport.LANRITORModelObjects
                 top = (float)Math.Min(arc.startPoint.Y, arc.endPoint.Y);
                 bottom = (float)Math.Max(arc.startPoint.Y, arc.endPoint.Y);
 
-                // This assumes startAngle <= endAngle. An arc whose sweep wraps past 2π is never
-                // seen to cross 0.
+                // When startAngle > endAngle the sweep wraps past 2π and is seen to cross 0.
                 if (anglesContain(startAngle, endAngle, 0))
                 {
                     right = (float)(arc.center.X + arc.radius);
