@@ -49,7 +49,7 @@ namespace BIMExport.LANRITORModelObjects
             {
                 // A uniform line is built with the same section for both ends, so it is tapered
                 // only when the end sections differ by value.
-                return !m_startSection.Equals(m_endSection);
+                return !EqualityComparer<LANRITORSection>.Default.Equals(m_startSection, m_endSection);
             }
         }
 
@@ -103,7 +103,7 @@ namespace BIMExport.LANRITORModelObjects
         {
             // Eccentricities are rounded before hashing so values equal under MathHelpers.isEqual
             // are more likely to hash alike.
-            return base.GetHashCode() + startSection.GetHashCode() * 31 + endSection.GetHashCode() * 31 + MathHelpers.round(ez).GetHashCode() * 31 + MathHelpers.round(ey).GetHashCode() * 31;
+            return base.GetHashCode() + EqualityComparer<LANRITORSection>.Default.GetHashCode(startSection) * 31 + EqualityComparer<LANRITORSection>.Default.GetHashCode(endSection) * 31 + MathHelpers.round(ez).GetHashCode() * 31 + MathHelpers.round(ey).GetHashCode() * 31;
         }
         #endregion
 
