@@ -66,9 +66,8 @@ namespace BIMExport.LANRITORModelObjects
         // ---------------------------------------------------------
         public object deepCopy()
         {
-            // The copy is made without the name, so it may not equal its source under the
-            // name-based equality.
-            return new LANRITORGeometricSurface(this.thickness, this.eccentricity);
+            // The copy keeps the name, so it equals its source under the name-based equality.
+            return new LANRITORGeometricSurface(this.thickness, this.eccentricity, this.name);
         }
         #endregion
     }
