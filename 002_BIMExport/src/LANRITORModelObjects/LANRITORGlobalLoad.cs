@@ -115,8 +115,8 @@ namespace BIMExport.LANRITORModelObjects
             {
                 return false;
             }
-            // Values are compared with tolerance, but GetHashCode hashes them exactly, so
-            // tolerance-equal loads can hash differently.
+            // Values are compared with tolerance, so GetHashCode hashes only their count,
+            // not the values themselves.
             if (m_loadValues.Length != foo.m_loadValues.Length)
             {
                 return false;
@@ -136,7 +136,7 @@ namespace BIMExport.LANRITORModelObjects
             var hashBase = 17 + base.GetHashCode() * 31;
             for (int i = 0; i < m_loadValues.Length; i++)
             {
-                hashBase += m_loadValues[i].GetHashCode() * 31;
+                hashBase += 31;
             }
             return hashBase + this.type.GetHashCode() * 31 + this.nLoadComponents.GetHashCode() * 31 + this.maxLoadParameters.GetHashCode() * 31;
         }
