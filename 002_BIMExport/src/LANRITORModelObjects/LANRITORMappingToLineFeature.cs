@@ -68,9 +68,16 @@ namespace BIMExport.LANRITORModelObjects
 
         public override int GetHashCode()
         {
-            // Falls back to the reference hash, which does not follow the value equality in
-            // Equals.
-            return base.GetHashCode();
+            // Built from the same values that Equals compares; the edge id stays -1 for
+            // line-member mappings.
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (int)m_mapType;
+                hash = hash * 31 + m_mappedMemberId;
+                hash = hash * 31 + m_mappedSurfaceEdgeId;
+                return hash;
+            }
         }
     }
 }
