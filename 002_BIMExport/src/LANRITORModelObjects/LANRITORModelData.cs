@@ -306,9 +306,9 @@ namespace BIMExport.LANRITORModelObjects
 		/// <returns>Base analysis.</returns>
 		public LANRITORAnalysis getBaseAnalysis()
 		{
-			// Matches the stored name exactly, case-sensitively. setBaseAnalysis accepts names
-			// that match ignoring case.
-			return analyses.FirstOrDefault(a => string.Equals(a.name, m_baseAnalysis));
+			// Prefers an exact match of the stored name, then a match ignoring case, since
+			// setBaseAnalysis accepts names that match ignoring case.
+			return findAnalysisIgnoringCase(m_baseAnalysis);
 		}
 
 		/// <summary>
@@ -606,6 +606,11 @@ namespace BIMExport.LANRITORModelObjects
 			return m_analyses.FirstOrDefault(a => string.Equals(a.name, analysis));
 		}
 
+		private LANRITORAnalysis findAnalysisIgnoringCase(string analysisName)
+		{
+			return getAnalysis(analysisName) ?? m_analyses.FirstOrDefault(a => string.Equals(a.name, analysisName, StringComparison.InvariantCultureIgnoreCase));
+		}
+
 		/// <summary>
 		/// Adds new loadcase to the model and returns the loadcase object.
 		/// </summary>
@@ -856,7 +861,7 @@ namespace BIMExport.LANRITORModelObjects
 
 			if(scope is LANRITORLoadcaseAssignmentScopeAll analysisAllScope)
 			{
-				LANRITORAnalysis analysis = getAnalysis(analysisAllScope.analysis);
+				LANRITORAnalysis analysis = findAnalysisIgnoringCase(analysisAllScope.analysis);
 
 				// The loadcase counts as contained only if the analysis finds it, that is, the
 				// index is 0 or more.
@@ -874,7 +879,8 @@ namespace BIMExport.LANRITORModelObjects
 			{
 				// The analysis is taken from the start loadcase. Validation has already ensured
 				// the end loadcase belongs to the same one.
-				string analysisName = getAnalysisFromLoadcase(rangeScope.fromLoadcase);
+				string analysisName = getAnalysisFromLoadcase(rangeScope.fromLoadcase)
+					?? m_analyses.FirstOrDefault(a => a.loadcases.Any(l => string.Equals(l.name, rangeScope.fromLoadcase, StringComparison.InvariantCultureIgnoreCase)))?.name;
 				LANRITORAnalysis analysis = getAnalysis(analysisName);
 				int fromIndex = analysis.getLoadcaseIndex(rangeScope.fromLoadcase);
 				// When the range runs to the end of the analysis, the last loadcase index is the
