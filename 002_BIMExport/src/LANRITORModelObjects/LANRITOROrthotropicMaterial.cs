@@ -63,13 +63,13 @@ namespace BIMExport.LANRITORModelObjects
             }
 
             // Equality needs the base to match, the Young's modulus, thermal expansion and shear
-            // modulus vectors to be equal, and the Poisson ratio and density to agree within the
-            // 1e-06 and 1e-8 tolerances passed to isEqual. The angle of orthotropy is not
-            // compared, so two materials differing only in that angle count as equal.
+            // modulus vectors to be equal, and the Poisson ratio, density and angle of orthotropy
+            // to agree within the 1e-06 and 1e-8 tolerances passed to isEqual.
             return base.Equals(other) &&
                 this.youngModulus.Equals(other.youngModulus) &&
                 this.poisson.isEqual(other.poisson, 1e-06, 1e-8) &&
                 this.density.isEqual(other.density, 1e-06, 1e-8) &&
+                this.angleOfOrthotropy.isEqual(other.angleOfOrthotropy, 1e-06, 1e-8) &&
                 this.thermalExpansionCoefficient.Equals(other.thermalExpansionCoefficient) &&
                 string.Equals(this.name, other.name) &&
                 this.shearModulus.Equals(other.shearModulus);
@@ -86,7 +86,7 @@ namespace BIMExport.LANRITORModelObjects
 
         /// <summary>
         /// This is a private copy constructor used by deepCopy. It copies every field, including
-        /// the angle of orthotropy that Equals ignores.
+        /// the angle of orthotropy.
         /// </summary>
         LANRITOROrthotropicMaterial(LANRITOROrthotropicMaterial other) : base(other.name)
         {
