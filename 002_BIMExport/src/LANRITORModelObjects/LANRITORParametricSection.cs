@@ -145,7 +145,7 @@ namespace BIMExport.LANRITORModelObjects
     {
         public LANRITORParametricSectionOctagonSolid(string name, double D) : base(name)
         {
-            m_typeString = "Hexagonal Solid";
+            m_typeString = "Octagonal Solid";
             addSectionParameter(LANRITORParametricSectionParameterType.D, D);
         }
 
