@@ -1,6 +1,7 @@
 using BIMExport.Common;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -148,10 +149,10 @@ namespace BIMExport.LANRITORModelObjects
             double density;
             // A non-short-circuit '&' is used so that every field is still parsed after an earlier
             // one fails.
-            success = success & double.TryParse(lineFields[4], out E);
-            success = success & double.TryParse(lineFields[5], out Nu);
-            success = success & double.TryParse(lineFields[6], out _alpha);
-            success = success & double.TryParse(lineFields[7], out density);
+            success = success & double.TryParse(lineFields[4], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out E);
+            success = success & double.TryParse(lineFields[5], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Nu);
+            success = success & double.TryParse(lineFields[6], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _alpha);
+            success = success & double.TryParse(lineFields[7], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out density);
             
             LANRITORIsotropicMaterial associatedMaterial = null;
             if (success)
