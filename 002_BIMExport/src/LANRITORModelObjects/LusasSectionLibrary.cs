@@ -2,8 +2,10 @@ using BIMExport.Common;
 using BIMExport.Common.Enums;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 namespace BIMExport.LANRITORModelObjects
 {
@@ -43,13 +45,19 @@ namespace BIMExport.LANRITORModelObjects
             if (string.IsNullOrEmpty(filename) || !File.Exists(filename))
                 return false;
 
+            var previousCulture = Thread.CurrentThread.CurrentCulture;
             try
             {
+                Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                 m_librarySections = loadSectionsFromLibrary(filename);
             }
             catch
             {
                 return false;
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = previousCulture;
             }
             return true;
         }
@@ -235,8 +243,8 @@ namespace BIMExport.LANRITORModelObjects
                 //Lusas ShapeCode.INormal
                 case ShapeCode.INormal:
                     double _D1;
-                    // Parsing uses the current culture, so a comma decimal separator in the file
-                    // depends on the machine's locale.
+                    // Parsing uses the current culture, which load sets to the invariant culture
+                    // while reading, so dimensions use a dot decimal separator on every machine.
                     double.TryParse(data[2], out _D1);
                     double _B1;
                     double.TryParse(data[3], out _B1);
