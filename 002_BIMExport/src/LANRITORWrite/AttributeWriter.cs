@@ -594,7 +594,7 @@ namespace BIMExport.LANRITORWrite
                 LANRITORLibrarySection libSectionEnd = geometricAttribute.endSection as LANRITORLibrarySection;
                 if (libSectionEnd != null)
                 {
-                    m_sb.AppendLine("call " + varNameOfGeometricAttribute + ".setFromLibrary(\"" + libSectionEnd.country + "\", \"" + libSectionEnd.category + "\", \"" + libSectionEnd.type + "\", 0, 0, 0)");
+                    m_sb.AppendLine("call " + varNameOfGeometricAttribute + ".setFromLibrary(\"" + libSectionEnd.country + "\", \"" + libSectionEnd.category + "\", \"" + libSectionEnd.type + "\", 0, 0, 1)");
                 }
                 else
                 {
