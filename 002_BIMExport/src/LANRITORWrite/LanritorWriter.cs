@@ -122,9 +122,9 @@ namespace BIMExport.LANRITORWrite
 						{
 								if (m_settings.encryptOutput)
 								{
-										// The encrypted branch writes the buffered m_sb, not the
-										// lanritorScript argument, as UTF-8 bytes.
-										using (var stringStream = new MemoryStream(Encoding.UTF8.GetBytes(m_sb.ToString())))
+										// The encrypted branch writes the lanritorScript argument
+										// as UTF-8 bytes.
+										using (var stringStream = new MemoryStream(Encoding.UTF8.GetBytes(lanritorScript)))
 										{
 												var encrypter = new StreamEncryption(m_settings.encryptionMagicNumber);
 												encrypter.encryptStreamToFile(stringStream, filename);
@@ -171,9 +171,10 @@ namespace BIMExport.LANRITORWrite
 
 						if (!string.IsNullOrEmpty(m_lanritorModelData.title))
 						{
-								// The title is inserted between quotes as it stands, so a double
-								// quote inside it ends the script string early.
-								m_sb.AppendLine($@"call database.setModelTitle(""{m_lanritorModelData.title}"")");
+								// The title is inserted between quotes with each double quote
+								// doubled, so it stays inside the script string.
+								var escapedTitle = m_lanritorModelData.title.Replace("\"", "\"\"");
+								m_sb.AppendLine($@"call database.setModelTitle(""{escapedTitle}"")");
 						}
 
 						m_sb.AppendLine(@"call database.setTimescaleUnits(""Seconds"")");
@@ -299,7 +300,7 @@ namespace BIMExport.LANRITORWrite
 ");
 						for (var i = 0; i < m_groups.Count; i++)
 						{
-								var currGroup = m_groups[i];
+								var currGroup = m_groups[i].Replace("\"", "\"\"");
 								// Group variables are named by list index, the same index the
 								// member writer uses to refer to them.
 								m_sb.AppendLine($@"set {LANRITORVariableNames.groupName(i)} = database.createEmptyGroup(""{currGroup}"")");
