@@ -184,6 +184,7 @@ namespace BIMExport.LANRITORWrite
 
             // The coons surface is built only from the outer boundary lines. This path writes no
             // inner loops.
+            m_sb.AppendLine("call geometryData.setAllDefaults()");
             m_sb.AppendLine("call geometryData.setSurfaceMapId(1)");
             m_sb.AppendLine("call geometryData.setCreateMethod(\"coons\")");
             m_sb.AppendLine("call geometryData.setLowerOrderGeometryType(\"lines\")");
