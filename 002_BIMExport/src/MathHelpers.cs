@@ -155,10 +155,10 @@ namespace BIMExport {
     /// </summary>
     public static double round(double value, double tolerance = 1e-08) {
       // Turns a power-of-ten tolerance into a digit count. For 1e-08: 1/1e-08 - 1 = 99999999,
-      // Log10 is about 7.99999, and Floor of (that + 1) gives 8 digits. A tolerance of 1 gives
-      // power 0 and Log10(0) = -infinity.
+      // Log10 is about 7.99999, and Floor of (that + 1) gives 8 digits. A tolerance of 1 or more
+      // gives power 0 or less, which rounds to 0 digits.
       int power = (int)(1.0d / tolerance) - 1;
-      return Math.Round(value, (int)(Math.Floor(Math.Log10(power) + 1)));
+      return Math.Round(value, power > 0 ? (int)(Math.Floor(Math.Log10(power) + 1)) : 0);
     }
   }
 }
