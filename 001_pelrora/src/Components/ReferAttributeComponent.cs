@@ -119,8 +119,8 @@ public class ReferAttributeComponent : GH_Component
     private void helperClicked(object sender, GH_CanvasMouseEvent e)
     {
         OperationProgressWindow.showThreaded(new ExternalApplicationWindow(Instances.DocumentEditor.Handle), true, true, true);
-        // The handler is added on every click and never removed here, so it may run more than once
-        // per cancel after repeated clicks.
+        // The handler is removed before it is added, so repeated clicks leave one subscription.
+        OperationProgressWindow.CancelClicked -= progressWindowCancelled;
         OperationProgressWindow.CancelClicked += progressWindowCancelled;
         const string message = "Connecting to LORVILOR";
         OperationProgressWindow.setMessage(this, message);
