@@ -607,14 +607,15 @@ namespace pelrora.Converter
                 {
                     var lanritorSupportAssignment = new LANRITORSupportAssignmentArea(supportAssignment.support, supportAssignment.analysis, surface);
                     validLanritorAreaSupportAssignments.Add(lanritorSupportAssignment);
+                    lanritorSpAssignment.Item2.RemoveAll(s => s.coincidesWith(surface));
                 }
             }
             foreach (var validSupportAssignment in validLanritorAreaSupportAssignments)
             {
                 // The entry is removed by Equals between the original assignment and the newly
-                // built one. This removes an entry only if that comparison matches, and at most
-                // one entry per match.
-                areaSupportAssignments.Remove(areaSupportAssignments.FirstOrDefault(a => a.Item1.Equals(validSupportAssignment)));
+                // built one, once none of its faces remain. Its other faces are kept for later
+                // surfaces.
+                areaSupportAssignments.Remove(areaSupportAssignments.FirstOrDefault(a => a.Item1.Equals(validSupportAssignment) && a.Item2.Count == 0));
             }
             return validLanritorAreaSupportAssignments;
         }
