@@ -64,8 +64,8 @@ namespace pelrora.Goos
         }
         public override IGH_Goo Duplicate()
         {
-            // Only the mesh is passed on, so the copy always has a null beta angle.
-            return new LineMeshGoo(this.Value.getDeepCopy<LANRITORLineMesh>());
+            // The mesh is deep-copied and the beta angle is carried over.
+            return new LineMeshGoo(this.Value.getDeepCopy<LANRITORLineMesh>(), this.m_betaAngle);
         }
 
         public override string ToString()
