@@ -68,6 +68,25 @@ namespace Tests.Export
         }
 
         [Fact]
+        public void TaperedLibrarySectionsAndQuotedNamesAreWrittenInTheirPlaces()
+        {
+            var model = buildModel();
+            model.title = "Bridge \"A\"";
+            var girder = model.createLineMember(new LANRITORLine(p(0, 6), p(10, 6)));
+            girder.assignGeometricAttribute(new LANRITORGeometricLine("Girder", new LANRITORLibrarySection("Deep", "UK", "Beams", "610x229", null), new LANRITORLibrarySection("Shallow", "UK", "Beams", "533x210", null)));
+            girder.addToGroup("Deck \"north\"");
+            var lines = new LANRITORWriter(LANRITORWriterSettings.getDefaultNewModelSettings("/tmp/bridge.mdl")).getLANRITORForModel(model)
+                .Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+
+            // The start section fills section 0 and the end section section 1.
+            Assert.Contains(lines, l => l.EndsWith(".setFromLibrary(\"UK\", \"Beams\", \"610x229\", 0, 0, 0)"));
+            Assert.Contains(lines, l => l.EndsWith(".setFromLibrary(\"UK\", \"Beams\", \"533x210\", 0, 0, 1)"));
+            // A double quote in a name is doubled, so the script string does not end early.
+            Assert.Contains("call database.setModelTitle(\"Bridge \"\"A\"\"\")", lines);
+            Assert.Contains(lines, l => l.EndsWith(" = database.createEmptyGroup(\"Deck \"\"north\"\"\")"));
+        }
+
+        [Fact]
         public void TendonProfileIsBuiltFromALineOfItsCurve()
         {
             var model = buildModel();

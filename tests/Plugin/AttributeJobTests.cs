@@ -59,7 +59,12 @@ namespace Tests.Plugin
             Assert.Contains("Arbitrary", run(with("ArbitrarySectionComponent", v("Box"), rectangle(1, 2).ToArray())));
             Assert.Equal("Slab d=0.3 ez=0.05", run(with("SurfaceSectionComponent", v("Slab"), v(0.3), v(0.05))));
             Assert.Contains("Divisions 6", run(with("LineMeshComponent", v("Mesh"), v(6))));
-            Assert.Contains("Start:", run(with("LineMeshReleasesComponent")));
+            var releases = with("LineMeshReleasesComponent");
+            var ticked = new GH_IO.Serialization.GH_LooseChunk("Releases");
+            ticked.SetByteArray("ReleasesStart", new byte[] { 0, 0, 0, 0, 0, 1 });
+            ticked.SetByteArray("ReleasesEnd", new byte[6]);
+            releases.Read(ticked);
+            Assert.Equal("Start:FFFFFR\r\nEnd:FFFFFF", run(releases));
             Assert.Contains("Divisions", run(with("SurfaceMeshComponent", v("Mesh"), v(3))));
             Assert.Equal("FX:1 FY:2 FZ:3 MX:0 MY:0 MZ:4 ", run(with("LoadComponent", v("L1"), v(new Vector3d(1, 2, 3)), v(new Vector3d(0, 0, 4)))));
             Assert.Contains("ux:Spring", run(with("SupportComponent", v("Springs"), v(new Vector3d(500, 0, 0)))));
@@ -98,6 +103,7 @@ namespace Tests.Plugin
         [Fact]
         public void AssignmentComponents()
         {
+            Assert.NotEmpty(run(fed("AssignMaterialComponent", "IsotropicMaterialComponent", new[] { v("C30"), v(30000.0), v(0.2), v(2.4), v(1e-5) }, (object[])null)));
             Assert.NotEmpty(run(fed("AssignLoadLineComponent", "LoadComponent", new[] { v("L1"), v(new Vector3d(0, 0, -1)) }, v(LINE), null, v("Dead"))));
             Assert.NotEmpty(run(fed("AssignLoadAreaComponent", "LoadComponent", new[] { v("L1"), v(new Vector3d(0, 0, -1)) }, v(PLATE), null, v("Dead"))));
             Assert.NotEmpty(run(fed("AssignSupportLineComponent", "SupportComponent", new[] { v("S") }, v(LINE), null, v("Static"))));

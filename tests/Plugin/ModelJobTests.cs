@@ -147,6 +147,34 @@ namespace Tests.Plugin
         }
 
         [Fact]
+        public void AreaLoadAndSupportOnABlockReachEachOfItsFaces()
+        {
+            var model = buildModel();
+            var floor = Brep.CreateFromCornerPoints(new Point3d(0, 20, 0), new Point3d(4, 20, 0), new Point3d(4, 24, 0), new Point3d(0, 24, 0), 0.001);
+            var block = Brep.CreateFromOffsetFace(floor.Faces[0], 3, 0.001, false, true);
+            IGH_Component onBlock(string component, string attribute)
+            {
+                var assigner = place(component);
+                set(assigner, 0, block);
+                wire(document.Objects.OfType<IGH_Component>().First(c => c.GetType().Name == attribute), 0, assigner, 1);
+                wire(assigner, 0, model, 2);
+                return assigner;
+            }
+            set(onBlock("AssignLoadAreaComponent", "LoadComponent"), 2, "Dead");
+            onBlock("AssignSupportAreaComponent", "SupportComponent");
+            var walls = place("SurfaceMemberComponent");
+            set(walls, 0, block);
+            wire(walls, 0, model, 0);
+            document.NewSolution(true);
+
+            Assert.Empty(errors(model));
+            var script = new LANRITORWriter(LANRITORWriterSettings.getDefaultOnlyLvbSettings(null)).getLANRITORForModel(((ModelGoo)output(model).Single()).Value.lanritorModelData);
+            var onFaces = script.Split('\n').Where(l => l.Contains(".assignTo(surface")).ToList();
+            Assert.Equal(6, onFaces.Count(l => l.StartsWith("call attrSup0.")));
+            Assert.Equal(6, onFaces.Count(l => l.StartsWith("call attrGlobalDistrLoad1.")));
+        }
+
+        [Fact]
         public void LineMemberComponentMakesOneMemberPerCurveSegment()
         {
             newDocument();
