@@ -87,16 +87,16 @@ namespace BIMExport.LANRITORModelObjects
 
         public override bool Equals(object obj)
         {
-            var foo = obj as LANRITORGeometricLine;
-            if (foo == null)
+            var other = obj as LANRITORGeometricLine;
+            if (other == null)
             {
                 return false;
             }
-            return base.Equals(foo)
-                && EqualityComparer<LANRITORSection>.Default.Equals(startSection, foo.startSection)
-                && EqualityComparer<LANRITORSection>.Default.Equals(endSection, foo.endSection)
-                && MathHelpers.isEqual(ez, foo.ez)
-                && MathHelpers.isEqual(ey, foo.ey);
+            return base.Equals(other)
+                && EqualityComparer<LANRITORSection>.Default.Equals(startSection, other.startSection)
+                && EqualityComparer<LANRITORSection>.Default.Equals(endSection, other.endSection)
+                && MathHelpers.isEqual(ez, other.ez)
+                && MathHelpers.isEqual(ey, other.ey);
         }
 
         public override int GetHashCode()

@@ -110,25 +110,25 @@ namespace BIMExport.LANRITORModelObjects
 
         public override bool Equals(object obj)
         {
-            var foo = obj as LANRITORGlobalLoad;
-            if (foo == null)
+            var other = obj as LANRITORGlobalLoad;
+            if (other == null)
             {
                 return false;
             }
             // Values are compared with tolerance, so GetHashCode hashes only their count,
             // not the values themselves.
-            if (m_loadValues.Length != foo.m_loadValues.Length)
+            if (m_loadValues.Length != other.m_loadValues.Length)
             {
                 return false;
             }
             for (int i = 0; i < m_loadValues.Length; i++)
             {
-                if (!MathHelpers.isEqual(m_loadValues[i], foo.m_loadValues[i]))
+                if (!MathHelpers.isEqual(m_loadValues[i], other.m_loadValues[i]))
                 {
                     return false;
                 }
             }
-            return (base.Equals(obj) && this.type == foo.type && this.nLoadComponents == foo.nLoadComponents && this.maxLoadParameters == foo.maxLoadParameters);
+            return (base.Equals(obj) && this.type == other.type && this.nLoadComponents == other.nLoadComponents && this.maxLoadParameters == other.maxLoadParameters);
         }
 
         public override int GetHashCode()

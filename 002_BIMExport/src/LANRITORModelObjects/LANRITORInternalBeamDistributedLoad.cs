@@ -84,31 +84,31 @@ namespace BIMExport.LANRITORModelObjects
 
         public override bool Equals(object obj)
         {
-            var foo = obj as LANRITORInternalBeamDistributedLoad;
-            if (foo == null)
+            var other = obj as LANRITORInternalBeamDistributedLoad;
+            if (other == null)
             {
                 return false;
             }
-            if (parametricLoads.Count != foo.parametricLoads.Count)
+            if (parametricLoads.Count != other.parametricLoads.Count)
             {
                 return false;
             }
             for (int i=0; i<parametricLoads.Count;i++)
             {
-                if (!parametricLoads[i].startParametricLoad.Equals(foo.parametricLoads[i].startParametricLoad)
-                    || !parametricLoads[i].endParametricLoad.Equals(foo.parametricLoads[i].endParametricLoad))
+                if (!parametricLoads[i].startParametricLoad.Equals(other.parametricLoads[i].startParametricLoad)
+                    || !parametricLoads[i].endParametricLoad.Equals(other.parametricLoads[i].endParametricLoad))
                 {
                     return false;
                 }
             }
             // Projected length is compared only when both loads are projected; it is recomputed
             // from the curve on each call.
-            if (orientation == LANRITORLoadOrientation.Projected && foo.orientation == LANRITORLoadOrientation.Projected
-                && (MathHelpers.isEqual(projectedLength, foo.projectedLength) == false))
+            if (orientation == LANRITORLoadOrientation.Projected && other.orientation == LANRITORLoadOrientation.Projected
+                && (MathHelpers.isEqual(projectedLength, other.projectedLength) == false))
             {
                 return false;
             }
-            return base.Equals(obj) && this.orientation == foo.orientation;
+            return base.Equals(obj) && this.orientation == other.orientation;
         }
 
         public override int GetHashCode()

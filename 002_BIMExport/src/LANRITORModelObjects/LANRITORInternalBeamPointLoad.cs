@@ -50,12 +50,12 @@ namespace BIMExport.LANRITORModelObjects
 
         public override bool Equals(object obj)
         {
-            var foo = obj as LANRITORInternalBeamPointLoad;
-            if (foo == null)
+            var other = obj as LANRITORInternalBeamPointLoad;
+            if (other == null)
             {
                 return false;
             }
-            if (loadValuesAtParametricDistance.Count != foo.loadValuesAtParametricDistance.Count)
+            if (loadValuesAtParametricDistance.Count != other.loadValuesAtParametricDistance.Count)
             {
                 return false;
             }
@@ -63,12 +63,12 @@ namespace BIMExport.LANRITORModelObjects
             // unequal.
             for (int i=0; i<loadValuesAtParametricDistance.Count; i++)
             {
-                if (!loadValuesAtParametricDistance[i].Equals(foo.loadValuesAtParametricDistance[i]))
+                if (!loadValuesAtParametricDistance[i].Equals(other.loadValuesAtParametricDistance[i]))
                 {
                     return false;
                 }
             }
-            return base.Equals(obj) && this.orientation == foo.orientation;
+            return base.Equals(obj) && this.orientation == other.orientation;
         }
 
         public override int GetHashCode()

@@ -63,23 +63,23 @@ namespace BIMExport.LANRITORModelObjects
 
         public override bool Equals(object obj)
         {
-            var foo = obj as LANRITORInternalBeamPointLoadParameters;
-            if (foo == null)
+            var other = obj as LANRITORInternalBeamPointLoadParameters;
+            if (other == null)
             {
                 return false;
             }
-            if (this.m_componentValues.Length != foo.m_componentValues.Length)
+            if (this.m_componentValues.Length != other.m_componentValues.Length)
             {
                 return false;
             }
             for (int i = 0; i < m_componentValues.Length; i++)
             {
-                if (!MathHelpers.isEqual(m_componentValues[i], foo.m_componentValues[i]))
+                if (!MathHelpers.isEqual(m_componentValues[i], other.m_componentValues[i]))
                 {
                     return false;
                 }
             }
-            return MathHelpers.isEqual(m_parametricDistance, foo.m_parametricDistance);
+            return MathHelpers.isEqual(m_parametricDistance, other.m_parametricDistance);
         }
 
         public override int GetHashCode()

@@ -37,24 +37,24 @@ namespace BIMExport.LANRITORModelObjects
 
         public override bool Equals(object obj)
         {
-            var foo = obj as LANRITORStressAndStrainThickBeamLoad;
-            if (foo == null)
+            var other = obj as LANRITORStressAndStrainThickBeamLoad;
+            if (other == null)
             {
                 return false;
             }
-            if (parameterValues.Length != foo.parameterValues.Length)
+            if (parameterValues.Length != other.parameterValues.Length)
             {
                 return false;
             }
             for (int i=0; i<parameterValues.Length;i++)
             {
                 // Exact comparison is used here, unlike the tolerance used by other loads.
-                if (parameterValues[i] != foo.parameterValues[i])
+                if (parameterValues[i] != other.parameterValues[i])
                 {
                     return false;
                 }
             }
-            return base.Equals(foo);
+            return base.Equals(other);
         }
 
         public override int GetHashCode()

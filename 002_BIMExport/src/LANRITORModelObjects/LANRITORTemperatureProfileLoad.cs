@@ -64,12 +64,12 @@ namespace BIMExport.LANRITORModelObjects
 
         public override bool Equals(object obj)
         {
-            var foo = obj as LANRITORTemperatureProfileLoad;
-            if (foo == null)
+            var other = obj as LANRITORTemperatureProfileLoad;
+            if (other == null)
             {
                 return false;
             }
-            return base.Equals(foo) && MathHelpers.isEqual(tempTopSurface, foo.tempTopSurface) && MathHelpers.isEqual(tempBottomSurface, foo.tempBottomSurface) && variationAxis == foo.variationAxis;
+            return base.Equals(other) && MathHelpers.isEqual(tempTopSurface, other.tempTopSurface) && MathHelpers.isEqual(tempBottomSurface, other.tempBottomSurface) && variationAxis == other.variationAxis;
         }
 
         public override int GetHashCode()

@@ -165,8 +165,8 @@ namespace BIMExport.LANRITORWrite
 						{
 								// The database path is the model path with its extension replaced,
 								// e.g. "C:\m\bridge.xyz" becomes "C:\m\bridge.mdl".
-								var wienerFullpath = Path.ChangeExtension(m_settings.modelFullpath, ".mdl");
-								m_sb.AppendLine($@"call newDatabase(""Structural"", ""{wienerFullpath}"")");
+								var databaseFullpath = Path.ChangeExtension(m_settings.modelFullpath, ".mdl");
+								m_sb.AppendLine($@"call newDatabase(""Structural"", ""{databaseFullpath}"")");
 						}
 
 						if (!string.IsNullOrEmpty(m_lanritorModelData.title))
