@@ -9,7 +9,7 @@ namespace BIMExport {
     /// Absolute tolerance covers values near zero; relative tolerance covers large ones. For
     /// example, 1e9 and 1e9+5 differ by 5, which is within 1e-8 × 1e9 = 10, so they compare equal.
     /// </summary>
-    public static bool isEqual(double d1, double d2, double absTol = 1e-06d, double relTol = 1e-08d) {
+    public static bool isEqual(double d1, double d2, double absTol = DefaultAbsoluteTolerance, double relTol = DefaultRelativeTolerance) {
       double diff = Math.Abs(d1 - d2);
       if(diff <= absTol) return true;
       return diff <= relTol * Math.Max(Math.Abs(d1), Math.Abs(d2));
@@ -22,7 +22,7 @@ namespace BIMExport {
     /// <param name="d1">The double for comparison</param>
     /// <param name="d2">The double base comparison</param>
     /// <param name="tolerance">Optional tolerance value, defaults to 1e-06</param>
-    public static bool isGreaterThan(double d1, double d2, double tolerance = 1e-06) {
+    public static bool isGreaterThan(double d1, double d2, double tolerance = DefaultAbsoluteTolerance) {
       // Strict by the margin: d1 must be at least tolerance above d2. 1.0000005 is not greater
       // than 1.
       return (d1 - d2) >= tolerance;
@@ -36,7 +36,7 @@ namespace BIMExport {
     /// <param name="d1">The double for comparison</param>
     /// <param name="d2">The double base comparison</param>
     /// <param name="tolerance">Optional tolerance value, defaults to 1e-06</param>
-    public static bool isGreaterEqual(double d1, double d2, double tolerance = 1e-06) {
+    public static bool isGreaterEqual(double d1, double d2, double tolerance = DefaultAbsoluteTolerance) {
       // The tolerance is passed only as isEqual's absolute tolerance; its relative tolerance stays
       // at the default.
       return isEqual(d1, d2, tolerance) || isGreaterThan(d1, d2, tolerance);
@@ -49,7 +49,7 @@ namespace BIMExport {
     /// <param name="d1">The double for comparison</param>
     /// <param name="d2">The double base comparison</param>
     /// <param name="tolerance">Optional tolerance value, defaults to 1e-06</param>
-    public static bool isLessThan(double d1, double d2, double tolerance = 1e-06) {
+    public static bool isLessThan(double d1, double d2, double tolerance = DefaultAbsoluteTolerance) {
       // Mirror of isGreaterThan: d2 must be at least tolerance above d1.
       return (d2 - d1) >= tolerance;
     }
@@ -62,7 +62,7 @@ namespace BIMExport {
     /// <param name="d1">The double for comparison</param>
     /// <param name="d2">The double base comparison</param>
     /// <param name="tolerance">Optional tolerance value, defaults to 1e-06</param>
-    public static bool isLessEqual(double d1, double d2, double tolerance = 1e-06) {
+    public static bool isLessEqual(double d1, double d2, double tolerance = DefaultAbsoluteTolerance) {
       return isEqual(d1, d2, tolerance) || isLessThan(d1, d2, tolerance);
     }
 
@@ -153,7 +153,7 @@ namespace BIMExport {
     /// Rounds the value to a given tolerance. This method assumes that the given
     /// tolerance is on an exponent of 10.
     /// </summary>
-    public static double round(double value, double tolerance = 1e-08) {
+    public static double round(double value, double tolerance = DefaultRelativeTolerance) {
       // Turns a power-of-ten tolerance into a digit count. For 1e-08: 1/1e-08 - 1 = 99999999,
       // Log10 is about 7.99999, and Floor of (that + 1) gives 8 digits. A tolerance of 1 or more
       // gives power 0 or less, which rounds to 0 digits.

@@ -238,11 +238,11 @@ namespace BIMExport.LANRITORModelObjects
             {
                 if (startAngle <= endAngle)
                 {
-                    return MathHelpers.isGreaterEqual(testAngle, startAngle, 1e-06) &&
-                        MathHelpers.isLessEqual(testAngle, endAngle, 1e-06);
+                    return MathHelpers.isGreaterEqual(testAngle, startAngle, MathHelpers.DefaultAbsoluteTolerance) &&
+                        MathHelpers.isLessEqual(testAngle, endAngle, MathHelpers.DefaultAbsoluteTolerance);
                 }
-                return MathHelpers.isGreaterEqual(testAngle, startAngle, 1e-06) ||
-                    MathHelpers.isLessEqual(testAngle, endAngle, 1e-06);
+                return MathHelpers.isGreaterEqual(testAngle, startAngle, MathHelpers.DefaultAbsoluteTolerance) ||
+                    MathHelpers.isLessEqual(testAngle, endAngle, MathHelpers.DefaultAbsoluteTolerance);
             }
 
             // Only the four axis vertices are used. The box is exact only when the ellipse axes

@@ -158,7 +158,7 @@ namespace BIMExport.LANRITORModelObjects
 
             if (this.m_useSliceWidth)
             {
-                var config_are_equal = MathHelpers.isEqual(this.m_sliceWidth, that.m_sliceWidth, 1e-06, 1e-08)
+                var config_are_equal = MathHelpers.isEqual(this.m_sliceWidth, that.m_sliceWidth, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance)
                     && this.m_includeWholeElementsOnly == that.m_includeWholeElementsOnly;
                 if (!config_are_equal) return false;
             }
@@ -169,9 +169,9 @@ namespace BIMExport.LANRITORModelObjects
                 && (string.Equals(this.m_spacingValue, that.m_spacingValue))
                 && (string.Equals(this.m_extentGroup, that.m_extentGroup))
                 && (this.includeAdditionalSlicesAtPoints == that.includeAdditionalSlicesAtPoints)
-                && (MathHelpers.isEqual(this.distanceForChainage, that.distanceForChainage, 1e-06, 1e-08))
+                && (MathHelpers.isEqual(this.distanceForChainage, that.distanceForChainage, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance))
                 && (this.smoothCorners == that.smoothCorners)
-                && (MathHelpers.isEqual(this.rotation, that.rotation, 1e-06, 1e-08));
+                && (MathHelpers.isEqual(this.rotation, that.rotation, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance));
         }
 
         public override int GetHashCode()
@@ -193,9 +193,9 @@ namespace BIMExport.LANRITORModelObjects
             hash = hash * this.includeAdditionalSlicesAtPoints.GetHashCode() * 31;
             // Rounding before hashing is meant to keep values that are equal within tolerance
             // under one hash.
-            hash = hash * MathHelpers.round(this.distanceForChainage, 1e-08).GetHashCode() * 31;
+            hash = hash * MathHelpers.round(this.distanceForChainage, MathHelpers.DefaultRelativeTolerance).GetHashCode() * 31;
             hash = hash * this.smoothCorners.GetHashCode() * 31;
-            hash = hash * MathHelpers.round(this.rotation, 1e-08).GetHashCode() * 31;
+            hash = hash * MathHelpers.round(this.rotation, MathHelpers.DefaultRelativeTolerance).GetHashCode() * 31;
             hash = hash * base.GetHashCode() * 31;
 
             return hash;

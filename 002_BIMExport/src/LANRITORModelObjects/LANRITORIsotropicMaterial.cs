@@ -99,7 +99,7 @@ namespace BIMExport.LANRITORModelObjects
                 MathHelpers.isEqual(this.youngModulus, other.youngModulus) &&
                 MathHelpers.isEqual(this.poisson, other.poisson) &&
                 MathHelpers.isEqual(this.density, other.density) &&
-                MathHelpers.isEqual(this.thermalExpansionCoefficient, other.thermalExpansionCoefficient, 1e-10, 1e-08);
+                MathHelpers.isEqual(this.thermalExpansionCoefficient, other.thermalExpansionCoefficient, 1e-10, MathHelpers.DefaultRelativeTolerance);
         }
 
         /// <summary>

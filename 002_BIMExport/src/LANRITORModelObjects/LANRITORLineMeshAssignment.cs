@@ -105,7 +105,7 @@ namespace BIMExport.LANRITORModelObjects
                 return 17
                     + this.lineMesh.GetHashCode() * 31
                     + this.betaAngleDefinition.GetHashCode() * 31
-                    + MathHelpers.round(this.betaAngle, 1e-08).GetHashCode() * 31
+                    + MathHelpers.round(this.betaAngle, MathHelpers.DefaultRelativeTolerance).GetHashCode() * 31
                     + (this.localCoordinateSystem?.GetHashCode() ?? 0) * 31;
             }
         }

@@ -105,7 +105,7 @@ public sealed class LANRITORLineMeshSpacing : IEquatable<LANRITORLineMeshSpacing
 		if (type == LineMeshSpacing.ElementLength)
 		{
 			// Lengths are compared with a tolerance, and GetHashCode rounds them to match.
-			return MathHelpers.isEqual(elementLength, other.elementLength, 1e-06, 1e-08);
+			return MathHelpers.isEqual(elementLength, other.elementLength, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance);
 		}
 
 		throw new Exception("Unexpected spacing type.");
@@ -132,7 +132,7 @@ public sealed class LANRITORLineMeshSpacing : IEquatable<LANRITORLineMeshSpacing
 		else if (type == LineMeshSpacing.ElementLength)
 		{
 			// Rounding to 1e-08 keeps the hash in step with the tolerant comparison in Equals.
-			num += MathHelpers.round(elementLength, 1e-08).GetHashCode() * 31;
+			num += MathHelpers.round(elementLength, MathHelpers.DefaultRelativeTolerance).GetHashCode() * 31;
 		}
 		else
 		{

@@ -67,9 +67,9 @@ namespace BIMExport.LANRITORModelObjects
             // to agree within the 1e-06 and 1e-8 tolerances passed to isEqual.
             return base.Equals(other) &&
                 this.youngModulus.Equals(other.youngModulus) &&
-                this.poisson.isEqual(other.poisson, 1e-06, 1e-8) &&
-                this.density.isEqual(other.density, 1e-06, 1e-8) &&
-                this.angleOfOrthotropy.isEqual(other.angleOfOrthotropy, 1e-06, 1e-8) &&
+                this.poisson.isEqual(other.poisson, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance) &&
+                this.density.isEqual(other.density, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance) &&
+                this.angleOfOrthotropy.isEqual(other.angleOfOrthotropy, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance) &&
                 this.thermalExpansionCoefficient.Equals(other.thermalExpansionCoefficient) &&
                 string.Equals(this.name, other.name) &&
                 this.shearModulus.Equals(other.shearModulus);

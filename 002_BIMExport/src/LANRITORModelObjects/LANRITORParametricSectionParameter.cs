@@ -43,7 +43,7 @@ namespace BIMExport.LANRITORModelObjects
         public bool Equals(LANRITORParametricSectionParameter other)
         {
             return this.type == other.type &&
-                   MathHelpers.isEqual(this.value, other.value, 1e-06, 1e-08);
+                   MathHelpers.isEqual(this.value, other.value, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance);
 
         }
 
@@ -63,7 +63,7 @@ namespace BIMExport.LANRITORModelObjects
             // Rounds the value before hashing so that values Equals treats as equal usually give
             // the same hash. Two values either side of a rounding boundary can still compare equal
             // yet hash differently.
-            return 17 + m_type.GetHashCode() + 31 * MathHelpers.round(m_value, 1e-08).GetHashCode() * 31;
+            return 17 + m_type.GetHashCode() + 31 * MathHelpers.round(m_value, MathHelpers.DefaultRelativeTolerance).GetHashCode() * 31;
         }
         #endregion
 

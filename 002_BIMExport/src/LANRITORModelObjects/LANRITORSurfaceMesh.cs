@@ -214,7 +214,7 @@ public sealed class LANRITORSurfaceMesh : LANRITORMesh, IEquatable<LANRITORSurfa
 			return base.Equals(other) && elementOrder == other.elementOrder && shape == other.shape && type == other.type
 			       && EqualityComparer<LANRITORSurfaceMeshSpacing>.Default.Equals(spacing, other.spacing)
 			       && isIrregularMesh == other.isIrregularMesh
-			       && MathHelpers.isEqual(irregularMeshElementSize, other.irregularMeshElementSize, 1e-06, 1e-08);
+			       && MathHelpers.isEqual(irregularMeshElementSize, other.irregularMeshElementSize, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance);
 		}
 
 		public override bool Equals(object obj)
@@ -232,7 +232,7 @@ public sealed class LANRITORSurfaceMesh : LANRITORMesh, IEquatable<LANRITORSurfa
 			// A null spacing adds 0, matching the null-tolerant spacing comparison in Equals.
 			return base.GetHashCode() + (elementOrder.GetHashCode() * 31 + shape.GetHashCode() * 31 +
 			                             type.GetHashCode() * 31 + (spacing?.GetHashCode() ?? 0) * 31) +
-			       isIrregularMesh.GetHashCode() * 31 + MathHelpers.round(irregularMeshElementSize, 1e-08).GetHashCode() * 31;
+			       isIrregularMesh.GetHashCode() * 31 + MathHelpers.round(irregularMeshElementSize, MathHelpers.DefaultRelativeTolerance).GetHashCode() * 31;
 		}
 	#endregion
 

@@ -123,7 +123,7 @@ public sealed class LANRITORSurfaceMeshSpacing : IEquatable<LANRITORSurfaceMeshS
             {
                 // Sizes are compared with a tolerance rather than exactly, so tiny floating
                 // differences still count as equal.
-                return MathHelpers.isEqual(elementSize, other.elementSize, 1e-06, 1e-08);
+                return MathHelpers.isEqual(elementSize, other.elementSize, MathHelpers.DefaultAbsoluteTolerance, MathHelpers.DefaultRelativeTolerance);
             }
             throw new Exception("Unexpected spacing type.");
         }
@@ -152,7 +152,7 @@ public sealed class LANRITORSurfaceMeshSpacing : IEquatable<LANRITORSurfaceMeshS
                 // Rounding to 1e-08 before hashing keeps nearly equal sizes in step with the
                 // tolerant Equals, though values that straddle a rounding boundary can still hash
                 // apart.
-                num += MathHelpers.round(elementSize, 1e-08).GetHashCode() * 31;
+                num += MathHelpers.round(elementSize, MathHelpers.DefaultRelativeTolerance).GetHashCode() * 31;
             }
             else
             {
