@@ -1,228 +1,664 @@
-using BIMExport.Common.Enums;
-using BIMExport.Geometry;
-using BIMExport.LANRITORGeometry;
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using BIMExport.Common.Enums;
 
 namespace BIMExport.LANRITORModelObjects
 {
     /// <summary>
-    /// Unequal-flange channel: top flange width Bt, bottom flange width Bb, overall depth D,
-    /// uniform thickness t and inner root radius r (0 gives sharp corners).
+    /// Base for parametric cross-sections whose shape is given by named dimensions. Each concrete
+    /// subclass must have an entry in the expected-parameter table, or its constructor throws
+    /// KeyNotFoundException.
     /// </summary>
-    public class LANRITORParametricSectionCUnequal : LANRITORParametricSection
+    public abstract class LANRITORParametricSection : LANRITORSection, Copyable, IEquatable<LANRITORParametricSection>
     {
-        public LANRITORParametricSectionCUnequal(string name, double Bt, double Bb, double D, double t, double r = 0.0) : base(name)
+        #region Static fields
+        /// <summary>
+        /// Maps each concrete section type to the dimensions it takes. The constructor reads this
+        /// table for the runtime type, so adding a new subclass means adding a row here. Array
+        /// order sets the order used by validation and by the optional-flags array.
+        /// </summary>
+        private static readonly Dictionary<Type, LANRITORParametricSectionParameterType[]> m_expectedParameterTypesPerSectionType =
+            new Dictionary<Type, LANRITORParametricSectionParameterType[]>()
+            {
+                {
+                    typeof(LANRITORParametricSectionC),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.tf,
+                        LANRITORParametricSectionParameterType.tw,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCUnequal),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.Bt,
+                        LANRITORParametricSectionParameterType.Bb,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.t,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCExternalRadius),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.t,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCLipped),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.t,
+                        LANRITORParametricSectionParameterType.L,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCTapered),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.tf,
+                        LANRITORParametricSectionParameterType.tw,
+                        LANRITORParametricSectionParameterType.r1,
+                        LANRITORParametricSectionParameterType.r2,
+                        LANRITORParametricSectionParameterType.m
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCircularHollow),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.t
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCircularSolid),
+                    new[] 
+                    {
+                        LANRITORParametricSectionParameterType.D
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionEllipticalHollow),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.t
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionHat),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.t,
+                        LANRITORParametricSectionParameterType.L,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionHexagonSolid),
+                    new[] 
+                    {
+                        LANRITORParametricSectionParameterType.D
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionHexagonHollow),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.t
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionI),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.tf,
+                        LANRITORParametricSectionParameterType.tw,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionITapered),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.tf,
+                        LANRITORParametricSectionParameterType.tw,
+                        LANRITORParametricSectionParameterType.r1,
+                        LANRITORParametricSectionParameterType.r2,
+                        LANRITORParametricSectionParameterType.m
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionIUnequal),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.Bt,
+                        LANRITORParametricSectionParameterType.Bb,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.tft,
+                        LANRITORParametricSectionParameterType.tfb,
+                        LANRITORParametricSectionParameterType.tw,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionL),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.tf,
+                        LANRITORParametricSectionParameterType.tw,
+                        LANRITORParametricSectionParameterType.r1,
+                        LANRITORParametricSectionParameterType.r2,
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionLExternalRadius),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.t,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionOctagonSolid),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.D
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionRectangularHollow),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.t,
+                        LANRITORParametricSectionParameterType.ri,
+                        LANRITORParametricSectionParameterType.ro
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionRectangularSolid),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionT),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.tf,
+                        LANRITORParametricSectionParameterType.tw,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                    },
+                {
+                    typeof(LANRITORParametricSectionTTapered),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.B,
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.tf,
+                        LANRITORParametricSectionParameterType.tw,
+                        LANRITORParametricSectionParameterType.r1,
+                        LANRITORParametricSectionParameterType.r2,
+                        LANRITORParametricSectionParameterType.m
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionZ),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.E,
+                        LANRITORParametricSectionParameterType.F,
+                        LANRITORParametricSectionParameterType.t,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionZLipped),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.D,
+                        LANRITORParametricSectionParameterType.E,
+                        LANRITORParametricSectionParameterType.F,
+                        LANRITORParametricSectionParameterType.t,
+                        LANRITORParametricSectionParameterType.L,
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+            };
+
+        /// <summary>
+        /// Maps section types to dimensions that may be left out. Types with no entry here have no
+        /// optional dimensions. Every listed parameter also appears in that type's expected list;
+        /// optional entries are still checked by validateInput.
+        /// </summary>
+        private static readonly Dictionary<Type, LANRITORParametricSectionParameterType[]> m_optionalParametersPerSectionType =
+            new Dictionary<Type, LANRITORParametricSectionParameterType[]>()
+            {
+                {
+                    typeof(LANRITORParametricSectionC),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r,
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCUnequal),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r,
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCExternalRadius),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r,
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCLipped),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r,
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionCTapered),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.m,
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionHat),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionI),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionITapered),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.m
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionIUnequal),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionL),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r1,
+                        LANRITORParametricSectionParameterType.r2,
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionLExternalRadius),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r,
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionRectangularHollow),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.ri,
+                        LANRITORParametricSectionParameterType.ro
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionT),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionTTapered),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.m
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionZ),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+                {
+                    typeof(LANRITORParametricSectionZLipped),
+                    new[]
+                    {
+                        LANRITORParametricSectionParameterType.r
+                    }
+                },
+            };
+
+        /// <summary>
+        /// Human-readable label for each parameter kind. A kind missing here makes
+        /// getParameterDescription throw KeyNotFoundException.
+        /// </summary>
+        private static readonly Dictionary<LANRITORParametricSectionParameterType, string> m_parameterDescription =
+            new Dictionary<LANRITORParametricSectionParameterType, string>()
+            {
+                {LANRITORParametricSectionParameterType.B, "Section width"},
+                {LANRITORParametricSectionParameterType.Bt, "Section width for the top flange"},
+                {LANRITORParametricSectionParameterType.Bb, "Section width for the bottom flange"},
+                {LANRITORParametricSectionParameterType.D, "Section depth" },
+                {LANRITORParametricSectionParameterType.t, "Section thickness" },
+                {LANRITORParametricSectionParameterType.tf, "Flange thickness"},
+                {LANRITORParametricSectionParameterType.tw, "Web thickness" },
+                {LANRITORParametricSectionParameterType.tft, "Top flange thickness" },
+                {LANRITORParametricSectionParameterType.tfb, "Bottom flange thickness" },
+                {LANRITORParametricSectionParameterType.r, "Fillet radius" },
+                {LANRITORParametricSectionParameterType.ri, "Inner fillet radius" },
+                {LANRITORParametricSectionParameterType.ro, "Outer fillet radius" },
+                {LANRITORParametricSectionParameterType.r1, "Fillet radius between the web and the flange" },
+                {LANRITORParametricSectionParameterType.r2, "Fillet radius at the flange" },
+                {LANRITORParametricSectionParameterType.m, "Flange taper angle (degrees between 90 and 120)" },
+                {LANRITORParametricSectionParameterType.E, "Flange width left" },
+                {LANRITORParametricSectionParameterType.F, "Flange width right" },
+                {LANRITORParametricSectionParameterType.L, "Lip length" },
+            };
+        #endregion
+
+        #region Static functinos
+        public static string getParameterDescription(LANRITORParametricSectionParameterType parameter)
         {
-            m_typeString = "C (Unequal Flange)";
-            addSectionParameter(LANRITORParametricSectionParameterType.Bt, Bt);
-            addSectionParameter(LANRITORParametricSectionParameterType.Bb, Bb);
-            addSectionParameter(LANRITORParametricSectionParameterType.D, D);
-            addSectionParameter(LANRITORParametricSectionParameterType.t, t);
-            addSectionParameter(LANRITORParametricSectionParameterType.r, r);
+            // The indexer throws KeyNotFoundException for a kind with no description entry.
+            return m_parameterDescription[parameter];
         }
 
-        private LANRITORParametricSectionCUnequal(LANRITORParametricSectionCUnequal other) : base(other.name)
+        public static LANRITORParametricSectionParameterType[] getExpectedParameterTypesForSectionType(Type parametricSectionSubType)
         {
-            copyParameters(other);
-            m_typeString = other.typeString;
-        }
+            // A null type makes IsAssignableFrom return false, so this throws ArgumentException
+            // rather than NullReferenceException.
+            if (!typeof(LANRITORParametricSection).IsAssignableFrom(parametricSectionSubType))
+            {
+                throw new ArgumentException($"The specified type must derive from {typeof(LANRITORParametricSection).Name}");
+            }
 
-        public override object deepCopy()
-        {
-            return new LANRITORParametricSectionCUnequal(this);
+            // The abstract base type itself, or a subclass with no table row, passes the check
+            // above but throws KeyNotFoundException here.
+            return m_expectedParameterTypesPerSectionType[parametricSectionSubType];
         }
 
         /// <summary>
-        /// The outline runs from the top-left corner (origin) along the top flange, down the web
-        /// and across the bottom flange, so the section hangs below y = 0 with the web's outer face
-        /// on x = 0.
+        /// Returns false both for a type with no optional entry and for a parameter that type does
+        /// not take at all.
         /// </summary>
-        public override LANRITORPlanarSurface getSectionGeometry()
+        public static bool parameterIsOptional(Type parametricSectionSubType, LANRITORParametricSectionParameterType type)
         {
-            double Bt = getSectionParameterValue(LANRITORParametricSectionParameterType.Bt);
-            double Bb = getSectionParameterValue(LANRITORParametricSectionParameterType.Bb);
-            double D = getSectionParameterValue(LANRITORParametricSectionParameterType.D);
-            double t = getSectionParameterValue(LANRITORParametricSectionParameterType.t);
-            double r = getSectionParameterValue(LANRITORParametricSectionParameterType.r);
-
-            List<LANRITORCurve> curves;
-            // Any positive r switches to filleted corners: inner corners get radius r and outer
-            // corners radius r + t, sharing the same centres so the web and flanges keep thickness
-            // t around the bends.
-            if (r > 0.0)
+            if (!typeof(LANRITORParametricSection).IsAssignableFrom(parametricSectionSubType))
             {
-                // Each curve starts where the previous one ends, which the single closed loop
-                // built at the end relies on.
-                curves = new List<LANRITORCurve>()
-                {
-                    new LANRITORLine(new LANRITORPoint(t + r, 0, 0), new LANRITORPoint(Bt, 0, 0)),
-                    new LANRITORLine(new LANRITORPoint(Bt, 0, 0), new LANRITORPoint(Bt, -t, 0)),
-                    new LANRITORLine(new LANRITORPoint(Bt, -t, 0), new LANRITORPoint(t + r, -t, 0)),
-                    new LANRITORArc(new LANRITORPoint(t + r, -t, 0), new LANRITORPoint(t, -t - r, 0), new LANRITORPoint(t + r, -t - r, 0), r, Vector3d.getZ(), LANRITORArc.ArcType.Undefined),
-                    new LANRITORLine(new LANRITORPoint(t, -t - r, 0), new LANRITORPoint(t, -D + t + r, 0)),
-                    new LANRITORArc(new LANRITORPoint(t, -D + t + r, 0), new LANRITORPoint(t + r, -D + t, 0), new LANRITORPoint(t + r, -D + t + r, 0), r, Vector3d.getZ(), LANRITORArc.ArcType.Undefined),
-                    new LANRITORLine(new LANRITORPoint(t + r, -D + t, 0), new LANRITORPoint(Bb, -D + t, 0)),
-                    new LANRITORLine(new LANRITORPoint(Bb, -D + t, 0), new LANRITORPoint(Bb, -D, 0)),
-                    new LANRITORLine(new LANRITORPoint(Bb, -D, 0), new LANRITORPoint(t + r, -D, 0)),
-                    new LANRITORArc(new LANRITORPoint(t + r, -D, 0), new LANRITORPoint(0, -D + t + r, 0), new LANRITORPoint(t + r, -D + t + r, 0), r + t, -Vector3d.getZ(), LANRITORArc.ArcType.Undefined),
-                    new LANRITORLine(new LANRITORPoint(0, -D + t + r, 0), new LANRITORPoint(0, -r - t, 0)),
-                    new LANRITORArc(new LANRITORPoint(0, -r - t, 0), new LANRITORPoint(t + r, 0, 0), new LANRITORPoint(t + r, -r - t, 0), r + t, -Vector3d.getZ(), LANRITORArc.ArcType.Undefined)
-                };
+                throw new ArgumentException($"The specified type must derive from {typeof(LANRITORParametricSection).Name}");
             }
-            else
+
+            if (!m_optionalParametersPerSectionType.ContainsKey(parametricSectionSubType))
             {
-                // Sharp-cornered variant: eight straight segments starting and ending at the
-                // origin.
-                curves = new List<LANRITORCurve>()
-                {
-                    new LANRITORLine(new LANRITORPoint(0, 0, 0), new LANRITORPoint(Bt, 0, 0)),
-                    new LANRITORLine(new LANRITORPoint(Bt, 0, 0), new LANRITORPoint(Bt, -t, 0)),
-                    new LANRITORLine(new LANRITORPoint(Bt, -t, 0), new LANRITORPoint(t, -t, 0)),
-                    new LANRITORLine(new LANRITORPoint(t, -t, 0), new LANRITORPoint(t, -D + t, 0)),
-                    new LANRITORLine(new LANRITORPoint(t, -D + t, 0), new LANRITORPoint(Bb, -D + t, 0)),
-                    new LANRITORLine(new LANRITORPoint(Bb, -D + t, 0), new LANRITORPoint(Bb, -D, 0)),
-                    new LANRITORLine(new LANRITORPoint(Bb, -D, 0), new LANRITORPoint(0, -D, 0)),
-                    new LANRITORLine(new LANRITORPoint(0, -D, 0), new LANRITORPoint(0, 0, 0))
-                };
+                return false;
             }
-            return new LANRITORPlanarSurface(LANRITORPlanarCurveLoop.create(curves));
+
+            return m_optionalParametersPerSectionType[parametricSectionSubType].Contains(type);
         }
-    }
+        #endregion
 
-    /// <summary>
-    /// Hollow hexagon: outer across-flats size D and wall thickness t; the inner hole is a hexagon
-    /// of size D - 2t.
-    /// </summary>
-    public class LANRITORParametricSectionHexagonHollow : LANRITORParametricSection
-    {
-        public LANRITORParametricSectionHexagonHollow(string name, double D, double t) : base(name)
-        {
-            m_typeString = "Hexagonal Hollow";
-            addSectionParameter(LANRITORParametricSectionParameterType.D, D);
-            addSectionParameter(LANRITORParametricSectionParameterType.t, t);
-        }
-
-        private LANRITORParametricSectionHexagonHollow(LANRITORParametricSectionHexagonHollow other) : base(other.name)
-        {
-            copyParameters(other);
-            m_typeString = other.typeString;
-        }
-
-        public override object deepCopy()
-        {
-            return new LANRITORParametricSectionHexagonHollow(this);
-        }
-
-        public override LANRITORPlanarSurface getSectionGeometry()
-        {
-            double D = getSectionParameterValue(LANRITORParametricSectionParameterType.D);
-            double t = getSectionParameterValue(LANRITORParametricSectionParameterType.t);
-            // The vertex array repeats its first point at the end, so pairing consecutive entries
-            // gives all six edges, with the last edge closing back to the start.
-            var Vertices = LANRITORParametricSectionHexagonSolid.getVerticesForHexagon(D);
-            var curves1 = new List<LANRITORCurve>();
-            for (var index = 0; index < Vertices.Length - 1; index++)
-                curves1.Add(new LANRITORLine(Vertices[index], Vertices[index + 1]));
-            // Measuring across the flats, subtracting 2t leaves a wall exactly t thick on every
-            // face. Example: D = 100, t = 10 gives an 80 hole.
-            var vertices2 = LANRITORParametricSectionHexagonSolid.getVerticesForHexagon(D - (2 * t));
-            var curves2 = new List<LANRITORCurve>();
-            for (var index = 0; index < vertices2.Length - 1; index++)
-                curves2.Add(new LANRITORLine(vertices2[index], vertices2[index + 1]));
-
-            var curveLoop1 = LANRITORPlanarCurveLoop.create(curves1);
-            var curveLoop2 = LANRITORPlanarCurveLoop.create(curves2);
-            // The inner loop becomes a hole in the outer surface.
-            return new LANRITORPlanarSurface(curveLoop1, new List<LANRITORPlanarCurveLoop>() { curveLoop2 });
-        }
-    }
-
-    /// <summary>
-    /// Regular octagon with across-flats size D, centred on the origin.
-    /// </summary>
-    public class LANRITORParametricSectionOctagonSolid : LANRITORParametricSection
-    {
-        public LANRITORParametricSectionOctagonSolid(string name, double D) : base(name)
-        {
-            m_typeString = "Octagonal Solid";
-            addSectionParameter(LANRITORParametricSectionParameterType.D, D);
-        }
-
-        private LANRITORParametricSectionOctagonSolid(LANRITORParametricSectionOctagonSolid other) : base(other.name)
-        {
-            copyParameters(other);
-            m_typeString = other.typeString;
-        }
-
-        public override object deepCopy()
-        {
-            return new LANRITORParametricSectionOctagonSolid(this);
-        }
-
-        public override LANRITORPlanarSurface getSectionGeometry()
-        {
-            double D = getSectionParameterValue(LANRITORParametricSectionParameterType.D);
-            // (1 + sqrt 2) * 2 is about 4.83, so D / relationship is half a side length. A regular
-            // octagon with width D has side D / (1 + sqrt 2). Example: D = 100 gives half-sides of
-            // about 20.7 at the flats y = ±50.
-            double relationship = (1 + Math.Sqrt(2.0)) * 2.0;
-            var Vertices = new LANRITORPoint[]{
-                new LANRITORPoint(-D/relationship, D/2, 0), new LANRITORPoint(D/relationship, D/2, 0), new LANRITORPoint(D/2, D/relationship, 0),
-                new LANRITORPoint(D/2, -D/relationship, 0), new LANRITORPoint(D/relationship, -D/2, 0), new LANRITORPoint(-D/relationship, -D/2, 0),
-                new LANRITORPoint(-D/2, -D/relationship, 0), new LANRITORPoint(-D/2, D/relationship, 0), new LANRITORPoint(-D/relationship, D/2, 0) };
-            var curves = new List<LANRITORCurve>();
-            // Nine points with the first repeated at the end give eight edges that close the loop.
-            for (var index = 0; index < Vertices.Length - 1; index++)
-                curves.Add(new LANRITORLine(Vertices[index], Vertices[index + 1]));
-
-            var curveLoop = LANRITORPlanarCurveLoop.create(curves);
-            return new LANRITORPlanarSurface(curveLoop);
-        }
-    }
-
-    public class LANRITORParametricSectionHexagonSolid : LANRITORParametricSection
-    {
+        #region Private fields
         /// <summary>
-        /// Builds a regular hexagon with flats at y = ±D/2 (across-flats size D). It returns seven
-        /// points, the first repeated last, so callers can join consecutive pairs into a closed
-        /// ring. Half-side D/(2*sqrt3) and corner distance D/sqrt3: for D = 100, about 28.9 and
-        /// 57.7.
+        /// Duplicate-free list of the dimension kinds this instance accepts; addSectionParameter
+        /// ignores any other kind.
         /// </summary>
-        internal static LANRITORPoint[] getVerticesForHexagon(double D)
+        private List<LANRITORParametricSectionParameterType> m_expectedParameterTypes = new List<LANRITORParametricSectionParameterType>();
+
+        /// <summary>
+        /// Holds values in the order they were added. It is not keyed by kind, so adding the same
+        /// kind twice stores both values.
+        /// </summary>
+        private List<LANRITORParametricSectionParameter> m_sectionParameters = new List<LANRITORParametricSectionParameter>();
+        #endregion
+
+        #region Protected fields
+        protected string m_typeString;
+        
+        /// <summary>
+        /// One flag per expected parameter, sized when the object is built.
+        /// </summary>
+        protected bool[] m_optionalParameters;
+        #endregion
+
+        #region Constructors, deconstructors
+        /// <summary>
+        /// Registers the expected kinds for the runtime subclass before any value can be added.
+        /// addSectionParameter drops every value until this has run.
+        /// </summary>
+        protected LANRITORParametricSection(string name) : base(name)
         {
-            var sqrt3 = Math.Sqrt(3.0);
-            return new LANRITORPoint[]{
-                new LANRITORPoint(D/2/sqrt3, D/2, 0), new LANRITORPoint(-D/2/sqrt3, D/2, 0), new LANRITORPoint(-D/sqrt3, 0, 0),
-                new LANRITORPoint(-D/2/sqrt3, -D/2, 0), new LANRITORPoint(D/2/sqrt3, -D/2, 0), new LANRITORPoint(D/sqrt3, 0, 0),
-                new LANRITORPoint(D/2/sqrt3, D/2, 0) };
-        }
-        public LANRITORParametricSectionHexagonSolid(string name, double D) : base(name)
-        {
-            m_typeString = "Hexagonal Solid";
-            addSectionParameter(LANRITORParametricSectionParameterType.D, D);
+            var type = GetType();
+            addExpectedSectionParameterTypes(m_expectedParameterTypesPerSectionType[type]);
+            // Sized from the list after duplicates are removed. For example, the C entry has five
+            // kinds, so this gives five flags.
+            m_optionalParameters = new bool[m_expectedParameterTypes.Count];
         }
 
-        private LANRITORParametricSectionHexagonSolid(LANRITORParametricSectionHexagonSolid other) : base(other.name)
+        #endregion
+
+        #region Properties
+        public override LANRITORGeometry.LANRITORPlanarSurface sectionGeometry => getSectionGeometry();
+
+        internal IReadOnlyList<LANRITORParametricSectionParameter> sectionParameters => m_sectionParameters.AsReadOnly();
+
+        internal string typeString => m_typeString;
+
+        internal int expectedParametersCount => m_expectedParameterTypes.Count;
+        #endregion
+
+        #region Functions
+
+        public abstract LANRITORGeometry.LANRITORPlanarSurface getSectionGeometry();
+
+        /// <summary>
+        /// If a kind was added more than once, this returns the first value stored.
+        /// </summary>
+        public double getSectionParameterValue(LANRITORParametricSectionParameterType parameterType)
         {
-            copyParameters(other);
-            m_typeString = other.typeString;
+            var param = sectionParameters.FirstOrDefault(p => p.type == parameterType);
+            if (param == null)
+            {
+                throw new ArgumentException(
+                    $"A parameter of type {parameterType} is not registered in this section.",
+                    nameof(parameterType));
+            }
+
+            return param.value;
         }
 
-        public override object deepCopy()
+        /// <summary>
+        /// Registers the source's expected kinds before copying values, because addSectionParameter
+        /// silently drops any kind not yet expected. If this instance already holds values, the
+        /// copied ones are appended to them rather than replacing them.
+        /// </summary>
+        protected void copyParameters(LANRITORParametricSection from)
         {
-            return new LANRITORParametricSectionHexagonSolid(this);
+            this.addExpectedSectionParameterTypes(from.m_expectedParameterTypes.ToArray());
+
+            foreach (var param in from.sectionParameters)
+            {
+                this.addSectionParameter(param.type, param.value);
+            }
         }
 
-        public override LANRITORPlanarSurface getSectionGeometry()
+        /// <summary>
+        /// A kind not in the expected list is discarded with no error. Callers find out only later,
+        /// when validateInput or getSectionParameterValue throws.
+        /// </summary>
+        public void addSectionParameter(LANRITORParametricSectionParameterType parameterType, double value)
         {
-            var Vertices = getVerticesForHexagon(getSectionParameterValue(LANRITORParametricSectionParameterType.D));
-            var curves = new List<LANRITORCurve>();
-            for (var index = 0; index < Vertices.Length - 1; index++)
-                curves.Add(new LANRITORLine(Vertices[index], Vertices[index + 1]));
-            var curveLoop = LANRITORPlanarCurveLoop.create(curves);
-            return new LANRITORPlanarSurface(curveLoop);
+            if (m_expectedParameterTypes.Contains(parameterType))
+            {
+                LANRITORParametricSectionParameter param = new LANRITORParametricSectionParameter(parameterType, value);
+                m_sectionParameters.Add(param);
+            }
         }
 
+        /// <summary>
+        /// Skips kinds that are already present, so calling this again, as copyParameters does,
+        /// never adds duplicates.
+        /// </summary>
+        protected void addExpectedSectionParameterTypes(params LANRITORParametricSectionParameterType[] parameterTypes)
+        {
+            foreach (LANRITORParametricSectionParameterType parameterType in parameterTypes)
+            {
+                if (!m_expectedParameterTypes.Contains(parameterType))
+                {
+                    m_expectedParameterTypes.Add(parameterType);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns true or throws; it never returns false. It checks only that each expected kind
+        /// is present, not its value, so optional kinds must be present too.
+        /// </summary>
+        public bool validateInput()
+        {
+            foreach (var expectedType in m_expectedParameterTypes)
+            {
+                if (m_sectionParameters.FirstOrDefault(a => a.type == expectedType) == null)
+                {
+                    throw new ArgumentException($"Invalid inputs for parametric section.\nType {typeString}\nMissing input {expectedType}");
+                }
+            }
+            return true;
+        }
+
+        #region Equality operators
+
+        /// <summary>
+        /// Throws NullReferenceException when other is null. Parameter order does not matter, but
+        /// the comparison is one-sided: [a,a] and [a,b] have equal counts and every item of the
+        /// first is found in the second, so they compare equal in this direction.
+        /// </summary>
+        public bool Equals(LANRITORParametricSection other)
+        {
+            if (sectionParameters.Count != other.sectionParameters.Count)
+            {
+                return false;
+            }
+
+            foreach (var thisParameter in sectionParameters)
+            {
+                // List.Contains uses the parameter's own Equals, which compares values within a
+                // tolerance rather than exactly.
+                if (!other.sectionParameters.Contains(thisParameter))
+                {
+                    return false;
+                }
+            }
+
+            if (!base.Equals(other))
+            {
+                return false;
+            }
+
+            // Sections with the same dimensions but different type strings compare unequal.
+            return string.Equals(this.typeString, other.typeString);
+        }
+
+        public override bool Equals(object obj)
+        {
+            LANRITORParametricSection other = obj as LANRITORParametricSection;
+            if (other == null)
+            {
+                return false;
+            }
+            return this.Equals(other);
+        }
+
+        /// <summary>
+        /// Adds up the per-parameter hashes, so the result does not depend on parameter order,
+        /// matching Equals. A null typeString throws here.
+        /// </summary>
+        public override int GetHashCode()
+        {
+            // Integer overflow wraps, since C# arithmetic is unchecked by default.
+            int prime1 = 17 * base.GetHashCode() * 31;
+            int prime2 = typeString.GetHashCode() * 31;
+
+            int hashCode = prime1 + prime2;
+            foreach (var param in sectionParameters)
+            {
+                hashCode += param.GetHashCode() * 31;
+            }
+
+            return hashCode;
+        }
+        #endregion
+
+        /// <summary>
+        /// Example output: type string "C" with B=100 and D=200 gives "C B:100 D:200". Values use
+        /// the current culture's number format.
+        /// </summary>
+        public override string ToString()
+        {
+            string str = typeString;
+            foreach (var param in m_sectionParameters)
+            {
+                str = str + (string.Format(" {0}:{1}", param.type, param.value));
+            }
+            return str;
+        }
+
+        #endregion
     }
 }
