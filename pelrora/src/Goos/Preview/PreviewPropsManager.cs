@@ -65,10 +65,7 @@ namespace pelrora.Goos.Preview
             }
             else
             {
-                var perp = Vector3d.Zero;
-                perp.PerpendicularTo(direction);
-                perp.Unitize();
-                pt2 = point + perp * worldSize;
+                pt2 = point + unitPerpendicularTo(direction) * worldSize;
             }
             // The spiral runs along -direction, so the coils sit behind the support point.
             var spring = NurbsCurve.CreateSpiral(point, -direction, pt2, worldSize, 3.0, worldSize, worldSize);
@@ -106,10 +103,7 @@ namespace pelrora.Goos.Preview
             }
             else
             {
-                var perp = Vector3d.Zero;
-                perp.PerpendicularTo(normal);
-                perp.Unitize();
-                pt2 = point + perp * worldSize;
+                pt2 = point + unitPerpendicularTo(normal) * worldSize;
             }
             // The start radius is 0, so the spiral grows outward from the point, across 1.7 turns,
             // in the plane normal to the vector.
@@ -145,6 +139,17 @@ namespace pelrora.Goos.Preview
             double pixelsPerUnit;
             m_previewArgs.Viewport.GetWorldToScreenScale(point, out pixelsPerUnit);
             return screenSize * m_globalScale / pixelsPerUnit;
+        }
+
+        /// <summary>
+        /// Any unit vector at right angles to the axis, for an axis that is not an exact unit axis.
+        /// </summary>
+        static Vector3d unitPerpendicularTo(Vector3d axis)
+        {
+            var perp = Vector3d.Zero;
+            perp.PerpendicularTo(axis);
+            perp.Unitize();
+            return perp;
         }
 
         int getRenderThickness(double scale)
