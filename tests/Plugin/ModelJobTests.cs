@@ -77,6 +77,11 @@ namespace Tests.Plugin
             return model;
         }
 
+        /// <summary>
+        /// The example's component of that kind, already on the canvas.
+        /// </summary>
+        private static IGH_Component placed(string typeName) => document.Objects.OfType<IGH_Component>().First(c => c.GetType().Name == typeName);
+
         [Fact]
         public void ModelOfMembersAnalysisAndAssignmentsIsWrittenAsScript()
         {
@@ -116,7 +121,7 @@ namespace Tests.Plugin
             IGH_Component assign(string component, string source, params object[][] values)
             {
                 var assigner = place(component);
-                wire(document.Objects.OfType<IGH_Component>().First(c => c.GetType().Name == source), 0, assigner, 0);
+                wire(placed(source), 0, assigner, 0);
                 for (int i = 0; i < values.Length; i++) set(assigner, i + 1, values[i]);
                 return assigner;
             }
@@ -156,7 +161,7 @@ namespace Tests.Plugin
             {
                 var assigner = place(component);
                 set(assigner, 0, block);
-                wire(document.Objects.OfType<IGH_Component>().First(c => c.GetType().Name == attribute), 0, assigner, 1);
+                wire(placed(attribute), 0, assigner, 1);
                 wire(assigner, 0, model, 2);
                 return assigner;
             }
