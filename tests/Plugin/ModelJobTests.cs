@@ -238,6 +238,12 @@ namespace Tests.Plugin
             document.NewSolution(true);
             Assert.Contains("At least 1 invalid member has been specified.", errors(model));
 
+            // A brep input whose items all fail to be read leaves the surface member nothing to make.
+            model = buildModel();
+            wire(placed("LoadComponent"), 0, placed("SurfaceMemberComponent"), 0);
+            document.NewSolution(true);
+            Assert.Contains("At least one brep or surface must be specified.", errors(placed("SurfaceMemberComponent")));
+
             model = buildModel();
             Rhino.RhinoDoc.ActiveDoc.ModelUnitSystem = Rhino.UnitSystem.Millimeters;
             document.NewSolution(true);

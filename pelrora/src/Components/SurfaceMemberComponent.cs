@@ -146,6 +146,9 @@ namespace pelrora.Components
             //Check groups.
             DA.GetDataList(5, groups);
 
+            //Ensure there are no invalid inputs.
+            breps = breps.Where(b => b != null && b.isValid(out var invalidReasons)).ToList();
+
             // Check for mandatory input.
             if (breps.Count == 0)
             {
@@ -170,9 +173,6 @@ namespace pelrora.Components
                 AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "Group names cannot be empty.");
                 anyInvalidInputs = true;
             }
-
-            //Ensure there are no invalid inputs.
-            breps = breps.Where(b => b != null && b.isValid(out var invalidReasons)).ToList();
 
             // Validation is split into two stages because the analysis checks below dereference
             // every material and section, so nulls must be ruled out first.
