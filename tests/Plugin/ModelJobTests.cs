@@ -187,15 +187,17 @@ namespace Tests.Plugin
             var polyline = new PolyCurve();
             polyline.Append(BEAM);
             polyline.Append(ARCH);
-            set(beams, 0, polyline);
+            set(beams, 0, polyline, new ArcCurve(new Arc(Plane.WorldXY, 5, 1.5 * Math.PI)));
             document.NewSolution(true);
 
             var members = output(beams).Cast<LineMemberGoo>().ToList();
-            Assert.Equal(2, members.Count);
+            Assert.Equal(3, members.Count);
             Assert.IsType<BIMExport.LANRITORGeometry.LANRITORLine>(members[0].Value.curve);
             Assert.IsType<BIMExport.LANRITORGeometry.LANRITORArc>(members[1].Value.curve);
             Assert.Equal(5, ((BIMExport.LANRITORGeometry.LANRITORArc)members[1].Value.curve).radius, 6);
-            Assert.Single(output(beams, 1));
+            // An arc of three quarters of a circle is the long arc between its ends.
+            Assert.Equal(BIMExport.LANRITORGeometry.LANRITORArc.ArcType.Major, ((BIMExport.LANRITORGeometry.LANRITORArc)members[2].Value.curve).type);
+            Assert.Equal(2, output(beams, 1).Count);
         }
 
         [Fact]

@@ -390,8 +390,8 @@ namespace pelrora.Converter
             if (!arc.TryGetPlane(out Plane plane))
                 throw new InvalidOperationException("Arc is not planar!");
 
-            // The arc is always marked as the short arc between its end points.
-            return new LANRITORArc(startPt, endPt, centerPt, radius, rhinoVectorToLANRITORVector(plane.Normal), LANRITORArc.ArcType.Minor);
+            // The arc is marked short or long from its sweep.
+            return new LANRITORArc(startPt, endPt, centerPt, radius, rhinoVectorToLANRITORVector(plane.Normal));
         }
 
         #region Elements of Cast
