@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using BIMExport.LANRITORGeometry;
 using BIMExport.LANRITORModelObjects;
 using BIMExport.LANRITORWrite;
@@ -39,6 +40,20 @@ namespace Tests.Export
             Assert.Contains("database.createIsotropicMaterial(\"Steel(1)\",200000000", script);
             Assert.Matches("database.createSupportStructural\\(\"Support \\d+\"\\)", script);
             Assert.DoesNotContain("newDatabase", script);
+        }
+
+        [Fact]
+        public void SurfacesKeepRepeatedKnotsWhenCopied()
+        {
+            var corners = new LANRITORNurbsControlPoint[2, 2];
+            for (int i = 0; i < 2; i++)
+                for (int j = 0; j < 2; j++)
+                    corners[i, j] = new LANRITORNurbsControlPoint(new LANRITORPoint(i, j, 0));
+            var surface = new LANRITORNurbsSurface(1, 1, new List<double> { 0, 0, 1, 1 }, new List<double> { 0, 0, 1, 1 }, corners, new LANRITORNurbsSurfaceLoop());
+
+            var copy = (LANRITORNurbsSurface)surface.deepCopy();
+            Assert.Equal(surface.knotsU, copy.knotsU);
+            Assert.Equal(surface.knotsV, copy.knotsV);
         }
 
         [Fact]

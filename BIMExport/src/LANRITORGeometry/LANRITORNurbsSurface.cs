@@ -142,10 +142,10 @@ namespace BIMExport.LANRITORGeometry
             // Both branches pass knot values expanded from the stored knots, and each control
             // point is deep-copied.
             if ((innerLoops != null) && (innerLoops.Any()))
-                return new LANRITORNurbsSurface(degreeU, degreeV, knotsU.Select(k => k.value).ToList(), knotsV.Select(k => k.value).ToList(),
+                return new LANRITORNurbsSurface(degreeU, degreeV, knotsU.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList(), knotsV.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList(),
                     newControlPoints, GlobalHelpers.getDeepCopy(outerLoop), innerLoops.Select(l => GlobalHelpers.getDeepCopy(l)).ToList());
 
-            return new LANRITORNurbsSurface(degreeU, degreeV, knotsU.Select(k => k.value).ToList(), knotsV.Select(k => k.value).ToList(), newControlPoints, GlobalHelpers.getDeepCopy(outerLoop));
+            return new LANRITORNurbsSurface(degreeU, degreeV, knotsU.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList(), knotsV.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList(), newControlPoints, GlobalHelpers.getDeepCopy(outerLoop));
         }
     }
 }
