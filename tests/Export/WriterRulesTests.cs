@@ -43,7 +43,7 @@ namespace Tests.Export
         }
 
         [Fact]
-        public void SurfacesKeepRepeatedKnotsWhenCopied()
+        public void SurfacesKeepRepeatedKnotsWhenCopiedAndNeedAClosedOutline()
         {
             var corners = new LANRITORNurbsControlPoint[2, 2];
             for (int i = 0; i < 2; i++)
@@ -54,6 +54,9 @@ namespace Tests.Export
             var copy = (LANRITORNurbsSurface)surface.deepCopy();
             Assert.Equal(surface.knotsU, copy.knotsU);
             Assert.Equal(surface.knotsV, copy.knotsV);
+
+            var openOutline = new[] { new LANRITORLine(new LANRITORPoint(0, 0), new LANRITORPoint(1, 0)), new LANRITORLine(new LANRITORPoint(1, 0), new LANRITORPoint(1, 1)) };
+            Assert.Null(LANRITORPlanarSurface.fromCurves(openOutline));
         }
 
         [Fact]

@@ -44,7 +44,8 @@ namespace BIMExport.LANRITORGeometry
 
         public static LANRITORPlanarSurface fromCurves(IEnumerable<LANRITORCurve> closedCurves)
         {
-            return new LANRITORPlanarSurface(LANRITORPlanarCurveLoop.create(closedCurves));
+            LANRITORPlanarCurveLoop loop = LANRITORPlanarCurveLoop.create(closedCurves);
+            return loop == null ? null : new LANRITORPlanarSurface(loop);
         }
 
         public LANRITORPlanarSurface(LANRITORPlanarCurveLoop outerLoop) : base(outerLoop, null)
