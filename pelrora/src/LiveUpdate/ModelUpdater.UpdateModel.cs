@@ -160,17 +160,18 @@ namespace pelrora.LiveUpdate
                     }
                 }
                 features.addLOF();
-                try
+                // Each feature type is deleted on its own, so a type the groups don't hold does
+                // not skip the others.
+                foreach (var featureType in new[] { "Surface", "Line", "Point" })
                 {
-                    // Any exception skips every remaining Delete call, since all three share one
-                    // catch.
-                    features.Delete("Surface", "All");
-                    features.Delete("Line", "All");
-                    features.Delete("Point", "All");
-                }
-                catch (Exception)
-                {
-                    // no internal beam entities exist in the model, this exception is expected
+                    try
+                    {
+                        features.Delete(featureType, "All");
+                    }
+                    catch (Exception)
+                    {
+                        // no internal beam entities exist in the model, this exception is expected
+                    }
                 }
 
                 Marshal.FinalReleaseComObject(features);
