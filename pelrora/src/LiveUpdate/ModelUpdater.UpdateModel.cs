@@ -193,8 +193,8 @@ namespace pelrora.LiveUpdate
             // Write the script file
             var writeToFileSuccess = writer.writeLANRITORToFile(writer.getLANRITORForModel(lanritorModelData.lanritorModelData, prependedScript, appendedScript), lvbScriptPath);
 
-            // A failed write or run is only logged; tracking data is still stored below and the
-            // method still reports no errors.
+            // A failed run reports errors and stores no tracking data; a failed write is only
+            // logged and warned of, tracking data is still stored below and no errors are reported.
             if (writeToFileSuccess)
             {
                 // run the script
@@ -206,6 +206,8 @@ namespace pelrora.LiveUpdate
                 {
                     m_logFile?.appendLineWithTimestamp("Error occured while executing script for model update from location: " + lvbScriptPath);
                     m_modeller.textWin.writeLine("Error updating model from Grasshopper", "error");
+                    m_updateMessages.Add((GH_RuntimeMessageLevel.Error, "Error updating model from Grasshopper."));
+                    return true;
                 }
             }
             else
