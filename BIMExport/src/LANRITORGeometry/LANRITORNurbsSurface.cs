@@ -141,11 +141,13 @@ namespace BIMExport.LANRITORGeometry
             }
             // Both branches pass knot values expanded from the stored knots, and each control
             // point is deep-copied.
+            var knotUValues = knotsU.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList();
+            var knotVValues = knotsV.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList();
             if ((innerLoops != null) && (innerLoops.Any()))
-                return new LANRITORNurbsSurface(degreeU, degreeV, knotsU.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList(), knotsV.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList(),
+                return new LANRITORNurbsSurface(degreeU, degreeV, knotUValues, knotVValues,
                     newControlPoints, GlobalHelpers.getDeepCopy(outerLoop), innerLoops.Select(l => GlobalHelpers.getDeepCopy(l)).ToList());
 
-            return new LANRITORNurbsSurface(degreeU, degreeV, knotsU.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList(), knotsV.SelectMany(k => Enumerable.Repeat(k.value, k.multiplicity)).ToList(), newControlPoints, GlobalHelpers.getDeepCopy(outerLoop));
+            return new LANRITORNurbsSurface(degreeU, degreeV, knotUValues, knotVValues, newControlPoints, GlobalHelpers.getDeepCopy(outerLoop));
         }
     }
 }
